@@ -2,7 +2,6 @@ using UnityEngine;
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Data.VO;
 using Altetia.Util;
-using Altetia.Asset.Loader;
 using Altetia.Asset;
 
 /// <summary>

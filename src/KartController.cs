@@ -1,7 +1,5 @@
 using UnityEngine;
-using ValreRio.ValdaLor.Libraries.AR;
 using ValreRio.ValdaLor.Data.Content;
-using ValreRio.ValdaLor.Data.Enum;
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Utils;
 using HoloTween = Holoville.HOTween.HOTween;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Altetia.Security;
 using Altetia.Data.Enums;
 using Altetia.Core;
 using Altetia.Util;

@@ -3,7 +3,6 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 using Altetia.Data.VO;
-using Altetia.Serialize;
 using Altetia.Util;
 using Altetia.Plugins.Locale;
 

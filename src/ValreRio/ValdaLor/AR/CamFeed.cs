@@ -1,8 +1,6 @@
 using UnityEngine;
 using Altetia.ARExtend;
 using ValreRio.ValdaLor.Data;
-using Altetia.Asset.AssetLoader;
-using Altetia.Asset.Loader;
 using ValreRio.ValdaLor.AR;
 using Altetia.Util;
 using ValreRio.ValdaLor.Utils;

@@ -4,7 +4,6 @@ using Altetia.Core;
 using ValreRio.ValdaLor.Data;
 using Altetia.Display;
 using Altetia.LocalData.Data;
-using Altetia.Plugins.VideoPlayerPlugin;
 using Altetia.Util;
 using Altetia.UI;
 using ValreRio.ValdaLor.Data.Content;
@@ -44,8 +43,8 @@ namespace ValreRio.ValdaLor.Core
 		protected override void InitStatics()
 		{
 			// Screen thresholds handed to KApplication for choosing the 2x and 4x asset packs.
-			KApplication.SetThreshold2XAssets( 1440 );
-			KApplication.SetThreshold4XAssets( 8192 );
+			SetThreshold2XAssets( 1440 );
+			SetThreshold4XAssets( 8192 );
 		}
 		
 		/** 
@@ -108,7 +107,7 @@ namespace ValreRio.ValdaLor.Core
 			if(cam2d != null)
 			{
 				// Keeps the UI camera alive across scene loads.
-				DontDestroyOnLoad(cam2d);
+				Object.DontDestroyOnLoad(cam2d);
 				CameraAnchorManager.Instance.CreateAnchors(cam2d.camera);
 			}
 			else

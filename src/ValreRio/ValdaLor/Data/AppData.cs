@@ -3,8 +3,6 @@ using Altetia.UI;
 using Altetia.UIControl.Button;
 using System;
 using Altetia.Util;
-using Altetia.Asset.AssetLoader;
-using Altetia.Asset.Loader;
 using Altetia.ARExtend;
 using Altetia.Asset;
 using Altetia.Display;

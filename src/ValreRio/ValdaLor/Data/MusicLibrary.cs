@@ -1,9 +1,6 @@
 using UnityEngine;
 using Altetia.UI;
-using Altetia.UI.Layout;
 using Altetia.Asset;
-using Altetia.Asset.AssetLoader;
-using Altetia.Asset.Loader;
 using Altetia.Audio;
 using Altetia.Util;
 using ValreRio.ValdaLor.Data.Content;

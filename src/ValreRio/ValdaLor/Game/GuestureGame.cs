@@ -2,15 +2,10 @@ using UnityEngine;
 using System;
 using System.Linq;
 using K = Altetia;
-using K2D = Altetia.Extensions2D;
 using Altetia.UI;
-using Altetia.Components;
-using ValreRio.ValdaLor.Display;
 using ValreRio.ValdaLor.UI;
 using ValreRio.ValdaLor.Data;
-using ValreRio.ValdaLor.Load;
 using ValreRio.ValdaLor.Utils;
-using Mercury.P31;
 
 namespace ValreRio.ValdaLor.Game
 {

@@ -1,12 +1,6 @@
 using UnityEngine;
-using ValreRio.ValdaLor.Data.Enum;
-using ValreRio.ValdaLor.Libraries.AR;
-using ValreRio.ValdaLor.Windows;
 using ValreRio.ValdaLor.Data.Content;
-using ValreRio.ValdaLor.Data.Event;
 using ValreRio.ValdaLor.Data;
-using ValreRio.ValdaLor.UI.Main;
-using ValreRio.ValdaLor.UI.View;
 using ValreRio.ValdaLor.UI.Modal;
 using ValreRio.ValdaLor.Utils;
 using Altetia.UI;

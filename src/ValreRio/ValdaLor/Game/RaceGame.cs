@@ -8,14 +8,10 @@ using ValreRio.ValdaLor.UI;
 using ValreRio.ValdaLor.UI.HUD;
 using ValreRio.ValdaLor.UI.Modal;
 using ValreRio.ValdaLor.Utils;
-using ValreRio.UI;
 
 using Altetia.Util;
 using Altetia.UI;
-using Altetia.Options;
 using Altetia.Events;
-using Altetia.Networking;
-using com.karmanconnect.ar;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;
@@ -188,7 +184,7 @@ namespace ValreRio.ValdaLor.Game {
 
 			// The capture may already have finished before this subscription, so that case is
 			// handled at once.
-			if( CameraUtil.GetCamFeed().IsCaptureComplete() ) HandleOnCaptureComplete();
+			if( Utils.CameraUtil.GetCamFeed().IsCaptureComplete() ) HandleOnCaptureComplete();
 			AppData.OnCaptureComplete += HandleOnCaptureComplete;
 		}
 
@@ -294,8 +290,8 @@ namespace ValreRio.ValdaLor.Game {
 
 			if( mouseDown ) {
 
-				Ray touch = CameraUtil.GetARCamara().ScreenPointToRay( Input.mousePosition );
-				Ray uitouch = CameraUtil.GetTwoDCamera().ScreenPointToRay( Input.mousePosition );
+				Ray touch = Utils.CameraUtil.GetARCamara().ScreenPointToRay( Input.mousePosition );
+				Ray uitouch = Utils.CameraUtil.GetTwoDCamera().ScreenPointToRay( Input.mousePosition );
 
 				RaycastHit contact;
 
@@ -559,7 +555,7 @@ namespace ValreRio.ValdaLor.Game {
 			Debug.Log("RaceGame::HandleOnCaptureComplete()");
 			// The handler can be reached before the camera feed reports the capture as done; in
 			// that case it stays subscribed and waits.
-			if( !CameraUtil.GetCamFeed().IsCaptureComplete() ) return;
+			if( !Utils.CameraUtil.GetCamFeed().IsCaptureComplete() ) return;
 
 			// One-shot: HandleOnRecapture subscribes it again for the next capture.
 			AppData.OnCaptureComplete -= HandleOnCaptureComplete;
@@ -569,7 +565,7 @@ namespace ValreRio.ValdaLor.Game {
 			EnableGame();
 			MusicLibrary.instance.Play( MusicLibrary.instance.music_Karts );
 
-			UnityEngine.Texture _tex = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
+			UnityEngine.Texture _tex = Utils.CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
 
 			ApplyTextureToModel( meshsKart, _tex );
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Altetia.Interaction.Recognizer;
 
 namespace ValreRio.ValdaLor.Utils {
 	public class GestureRecognizers : MonoBehaviour {

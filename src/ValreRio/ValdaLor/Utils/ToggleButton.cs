@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Altetia.UIControl;
 using Altetia.UIControl.Button;
-using Altetia.Display.Component;
 using Altetia.UI;
 using Altetia.Interaction;
 using Altetia.Events;

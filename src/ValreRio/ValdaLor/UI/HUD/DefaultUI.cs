@@ -5,7 +5,6 @@ namespace ValreRio.ValdaLor.UI.HUD
 	using Altetia.Interaction;
 	using Altetia.UIControl.Button;
 	
-	using ValreRio.GameUtils;
 	using ValreRio.ValdaLor.Data;
 	using ValreRio.ValdaLor.Data.Content;
 	using ValreRio.ValdaLor.Utils;

@@ -7,8 +7,6 @@ using Altetia.Interaction;
 using Altetia.UI;
 using Altetia.UIControl;
 using Altetia.UIControl.Button;
-using Altetia.UIControl.Feedback;
-using Altetia.UIControl.List;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using Holoville.HOTween.Plugins;

@@ -4,8 +4,6 @@ using UnityEngine;
 using Altetia.UI;
 using Altetia.UIControl;
 using Altetia.UIControl.Button;
-using Altetia.UIControl.Feedback;
-using Altetia.UIControl.List;
 using Altetia.Util;
 
 using Holoville.HOTween;

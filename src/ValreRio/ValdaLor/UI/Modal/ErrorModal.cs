@@ -4,11 +4,9 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Util;
 using Altetia.UIControl.Button;
-using Altetia.MusicManager;
 
 using ValreRio.ValdaLor.Data.Content;
 
@@ -18,9 +16,9 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// Error dialog on the ERROR layer; it can carry the ID of a UI to reopen once it has fully
 	/// closed.
 	/// </summary>
-	[UILayer(AppConstants.ERROR)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryMainMenuUIAssets)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryIAPUIAssets)]
+	[UILayer(UIConstants.LAYER_ERROR)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_MAINMENU_UI)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_IAP_UI)]
 	public class ErrorModal : AbstractModal
 	{
 		[SerializeField]
@@ -80,7 +78,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 			Data.MusicLibrary.instance.PlaySFX(Data.MusicLibrary.instance.uiBtnPressed);
 			// Clearing the whole ERROR layer closes this dialog and anything else on that layer,
 			// and that leads into PlayOutComplete.
-			AppContent.UI_MANAGER.ClearLayer(AppConstants.ERROR);
+			AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_ERROR);
 		}
 		#endregion // Event Handlers
 	}

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Events;
 
@@ -16,8 +15,8 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// <summary>
 	/// Full-screen camera help overlay; a tap, or the active game being destroyed, dismisses it.
 	/// </summary>
-	[UILayer(AppConstants.TUTORIAL)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryCameraUIAssets)]
+	[UILayer(Data.Content.UIConstants.LAYER_TUTORIAL)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_CAMERA_UI)]
 	public class GameHelpARModal : AbstractUI
 	{
 		[SerializeField]

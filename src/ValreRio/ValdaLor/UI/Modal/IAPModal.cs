@@ -4,11 +4,9 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Util;
 using Altetia.UIControl.Button;
-using Altetia.MusicManager;
 
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Data;
@@ -19,7 +17,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// <summary>
 	/// Purchase offer; the choice made sets which follow-up UI opens after the play-out.
 	/// </summary>
-	[UILayer(AppConstants.MODAL)]
+	[UILayer(UIConstants.LAYER_MODAL)]
 	public class IAPModal : AbstractModal
 	{	
 		[SerializeField]
@@ -100,7 +98,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 			
 			this.showParentsSwipeModal = true;
 			
-			AppContent.UI_MANAGER.ClearLayer(AppConstants.MODAL);
+			AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_MODAL);
 		}
 		
 		private void HandleOnNoBtnPressed (object sender, InteractionEventArgs e)
@@ -111,7 +109,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 			
 			this.noBtnPressed = true;
 			
-			AppContent.UI_MANAGER.ClearLayer(AppConstants.MODAL);
+			AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_MODAL);
 		}
 		#endregion // Event Handlers
 	}

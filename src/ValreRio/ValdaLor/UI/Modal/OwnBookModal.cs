@@ -4,11 +4,9 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Util;
 using Altetia.UIControl.Button;
-using Altetia.MusicManager;
 
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Data;
@@ -20,8 +18,8 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// Asks whether the user owns the book; Yes leads to code entry behind a parent check, No leads
 	/// to the purchase offer.
 	/// </summary>
-	[UILayer(AppConstants.MODAL)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryIAPUIAssets)]
+	[UILayer(UIConstants.LAYER_MODAL)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_IAP_UI)]
 	public class OwnBookModal : AbstractModal
 	{
 		[SerializeField]
@@ -86,7 +84,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 			
 			this.showParentsSwipeModal = true;
 			
-			AppContent.UI_MANAGER.ClearLayer(AppConstants.MODAL);
+			AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_MODAL);
 		}
 		
 		private void HandleOnNoBtnPressed (object sender, InteractionEventArgs e)

@@ -1,5 +1,4 @@
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Util;
 using Altetia.Events;
@@ -22,8 +21,8 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// Parent check: a two-finger sideways swipe within inputTimeLimit seconds counts as success,
 	/// and running out of time counts as failure.
 	/// </summary>
-	[UILayer(AppConstants.UPPER_MODAL)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryMainMenuUIAssets)]
+	[UILayer(UIConstants.LAYER_UPPER_MODAL)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_MAINMENU_UI)]
 	public class ParentsSwipeModal : AbstractModal
 	{		
 		[SerializeField]
@@ -87,7 +86,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 				
 				this.DispatchParentSwipeModalSwipeFailed();
 				
-				AppContent.UI_MANAGER.ClearLayer(AppConstants.UPPER_MODAL);
+				AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_UPPER_MODAL);
 			}
 		}
 		
@@ -103,7 +102,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 					
 					this.gestureSuccess = true;
 					
-					AppContent.UI_MANAGER.ClearLayer(AppConstants.UPPER_MODAL);
+					AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_UPPER_MODAL);
 				}
 				else
 				{

@@ -4,11 +4,9 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Util;
 using Altetia.UIControl.Button;
-using Altetia.MusicManager;
 
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Data;
@@ -22,9 +20,9 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// Post-game prompt; it reuses the AR-help show and dismiss events to signal while it is on
 	/// screen.
 	/// </summary>
-	[UILayer(AppConstants.MODAL)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryCameraUIAssets)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryIAPUIAssets)]
+	[UILayer(UIConstants.LAYER_MODAL)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_CAMERA_UI)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_IAP_UI)]
 	public class PlayAgainModal : AbstractModal
 	{	
 		[SerializeField]

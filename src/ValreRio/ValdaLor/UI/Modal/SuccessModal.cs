@@ -4,11 +4,9 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Interaction;
 using Altetia.Util;
 using Altetia.UIControl.Button;
-using Altetia.MusicManager;
 
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Data.Content;
@@ -21,9 +19,9 @@ namespace ValreRio.ValdaLor.UI.Modal
 	/// Success dialog on the ERROR layer; after closing it can open the game instructions or the
 	/// download view.
 	/// </summary>
-	[UILayer(AppConstants.ERROR)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryMainMenuUIAssets)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryIAPUIAssets)]
+	[UILayer(UIConstants.LAYER_ERROR)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_MAINMENU_UI)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_IAP_UI)]
 	public class SuccessModal : AbstractModal
 	{
 		[SerializeField]
@@ -93,7 +91,7 @@ namespace ValreRio.ValdaLor.UI.Modal
 			Data.MusicLibrary.instance.PlaySFX(Data.MusicLibrary.instance.uiBtnPressed);
 			
 			// Clears the whole ERROR layer, and that leads into PlayOutComplete.
-			AppContent.UI_MANAGER.ClearLayer(AppConstants.ERROR);
+			AppContent.UI_MANAGER.ClearLayer(UIConstants.LAYER_ERROR);
 		}
 		
 		protected override void DisposeManaged ()

@@ -4,11 +4,8 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
 using Altetia.Interaction;
-using Altetia.MusicManager;
 using Altetia.UI;
-using Altetia.UI.Layer;
 using Altetia.Util;
-using Altetia.Util.Extension;
 
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Utils;
@@ -19,9 +16,9 @@ namespace ValreRio.ValdaLor.UI.Views
 	/// Android splash: it waits switchToMenuTime, fades the logo out over 0.5s, then replaces
 	/// itself with SplashView.
 	/// </summary>
-	[UILayer(AppConstants.VIEW)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibraryCommonUIAssets)]
-	[UIRequiredLibrary(LibraryAssetDefinitions.LibrarySplashAssets)]
+	[UILayer(UIConstants.LAYER_VIEW)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_COMMON_UI)]
+	[UIRequiredLibrary(Data.Constants.AssetConstants.LIBRARY_SPLASH_UI)]
 	public class AndroidSplashView : AbstractUI
 	{		
 		[SerializeField]

@@ -12,7 +12,6 @@ using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.UI.Modal;
 using ValreRio.ValdaLor.Utils;
 using UnityEngine;
-using Utilities;
 
 #endregion
 

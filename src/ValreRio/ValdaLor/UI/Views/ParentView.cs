@@ -7,7 +7,6 @@ using Altetia.UIControl.Button;
 using Altetia.Util;
 using ValreRio.ValdaLor.Utils;
 using UnityEngine;
-using Utilities;
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Data.Content;
 

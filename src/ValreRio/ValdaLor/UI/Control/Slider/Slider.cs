@@ -3,7 +3,6 @@ namespace ValreRio.ValdaLor.UI.Control.Slider
 	using System;
 	using UnityEngine;
 	using Altetia.UI;
-	using Altetia.UI.Page;
 	using Altetia.Util;
 	using Altetia.Events;
 	using Altetia.UIControl.Button;
