@@ -28,6 +28,7 @@ namespace UnityEngine
 			if (!additive) loadedLevelName = name;
 			Action build;
 			if (Host.Scenes.TryGetValue(name, out build)) build();
+			else Debug.LogWarning("Scene '" + name + "' is not written; nothing was loaded");
 		}
 	}
 

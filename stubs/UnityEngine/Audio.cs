@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
@@ -13,7 +12,6 @@ namespace UnityEngine
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.samples = lengthSamples;
-			clip.channels = channels;
 			clip.frequency = frequency;
 			return clip;
 		}
@@ -39,7 +37,6 @@ namespace UnityEngine
 		public float time
 		{
 			get { return clip == null || clip.length <= 0f ? 0f : loop ? Mathf.Repeat(Elapsed, clip.length) : Mathf.Min(Elapsed, clip.length); }
-			set { m_StartTime = Time.time - value / Mathf.Max(Mathf.Abs(pitch), 1e-6f); if (m_PausedAt >= 0f) m_PausedAt = value; }
 		}
 
 		public void Play()

@@ -20,6 +20,8 @@ namespace UnityEngine
 			List<Component> sources = new List<Component>();
 			GameObject root = Copy(original, null, map, sources);
 			root.name = original.name + "(Clone)";
+			root.transform.localPosition = original.transform.position;
+			root.transform.localRotation = original.transform.rotation;
 			foreach (Component source in sources)
 				CopyFields(source, (Component)map[source], map);
 			if (root.activeInHierarchy) Host.ActiveChanged(root, true);

@@ -110,16 +110,6 @@ namespace UnityEngine
 				Collect(child, includeInactive, list);
 		}
 
-		public T GetComponentInParent<T>() where T : class
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				T found = t.gameObject.GetComponent<T>();
-				if (found != null) return found;
-			}
-			return null;
-		}
-
 		internal IEnumerable<GameObject> Subtree()
 		{
 			yield return this;

@@ -20,7 +20,6 @@ namespace UnityEngine
 		static bool s_Held, s_Down, s_Up;
 		static Vector3 s_Mouse;
 
-		public static bool multiTouchEnabled { get; set; } = true;
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: LayerMask and the layer names (user layers from 8 up in first-use order).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public struct LayerMask
@@ -34,12 +32,5 @@ namespace UnityEngine
 		}
 
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-			return mask;
-		}
 	}
 }

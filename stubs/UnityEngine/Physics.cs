@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; set; }
 		public float distance { get; set; }
-		public float fraction { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
@@ -23,22 +22,20 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, float maxDistance, int layerMask)
 		{
 			RaycastHit hit;
 			return Raycast(ray, out hit, maxDistance, layerMask);
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 		}
 
 		// The nearest enabled collider on a masked layer that the ray enters within maxDistance;
 		// as in Unity, a collider holding the ray's origin strictly inside is not hit.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			float best = maxDistance;
@@ -50,9 +47,24 @@ namespace UnityEngine
 				if (!b.IntersectRay(ray, out d) || d > best || StrictlyInside(b, ray.origin)) continue;
 				if (hitInfo.collider != null && d == best) continue;
 				best = d;
-				hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+				hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = Normal(b, ray.GetPoint(d), ray.direction) };
 			}
 			return hitInfo.collider != null;
+		}
+
+		// The normal of the box face the ray enters: the axis on which the point lies farthest out.
+		private static Vector3 Normal(Bounds b, Vector3 p, Vector3 direction)
+		{
+			Vector3 c = p - b.center, e = b.extents, n = Vector3.zero;
+			int axis = 0;
+			float best = -1f;
+			for (int i = 0; i < 3; i++)
+			{
+				float r = e[i] > 1e-6f ? Mathf.Abs(c[i]) / e[i] : float.MaxValue;
+				if (r > best) { best = r; axis = i; }
+			}
+			n[axis] = direction[axis] > 0f ? -1f : 1f;
+			return n;
 		}
 
 		internal static bool Masked(GameObject go, int layerMask)
@@ -69,7 +81,7 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static RaycastHit2D GetRayIntersection(Ray ray, float distance = Mathf.Infinity, int layerMask = Physics.DefaultRaycastLayers)
+		public static RaycastHit2D GetRayIntersection(Ray ray, float distance, int layerMask)
 		{
 			RaycastHit2D hit = new RaycastHit2D();
 			float best = distance;
@@ -80,7 +92,7 @@ namespace UnityEngine
 				if (!c.bounds.IntersectRay(ray, out d) || d > best) continue;
 				if (hit.collider != null && d == best) continue;
 				best = d;
-				hit = new RaycastHit2D { collider = c, distance = d, point = ray.GetPoint(d), fraction = float.IsInfinity(distance) ? 0f : d / distance };
+				hit = new RaycastHit2D { collider = c, distance = d, point = ray.GetPoint(d) };
 			}
 			return hit;
 		}

@@ -69,18 +69,21 @@ namespace UnityEngine
 			}
 		}
 
+		// The assemblies loaded beside this engine (a host may load the game more than once, each in its own context).
+		static System.Runtime.Loader.AssemblyLoadContext Loaded { get { return System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly); } }
+
 		static Type FindType(string name)
 		{
 			Type found;
 			if (s_Types.TryGetValue(name, out found)) return found;
-			found = Search(name, AppDomain.CurrentDomain.GetAssemblies());
+			found = Search(name, new List<Assembly>(Loaded.Assemblies).ToArray());
 			if (found == null)
 			{
 				// Assemblies load lazily: look in the ones the loaded assemblies reference, too.
 				List<Assembly> more = new List<Assembly>();
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (Assembly a in Loaded.Assemblies)
 					foreach (AssemblyName r in a.GetReferencedAssemblies())
-						try { more.Add(Assembly.Load(r)); } catch (Exception) { }
+						try { more.Add(Loaded.LoadFromAssemblyName(r)); } catch (Exception) { }
 				found = Search(name, more.ToArray());
 			}
 			if (found != null) s_Types[name] = found;

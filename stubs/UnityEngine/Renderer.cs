@@ -41,7 +41,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
 		internal Material() { }
 
@@ -49,16 +48,14 @@ namespace UnityEngine
 		{
 			name = source.name;
 			m_Colors = new Dictionary<string, Color>(source.m_Colors);
-			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+			mainTexture = source.mainTexture;
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture;
 
 		public void SetColor(string propertyName, Color value) { m_Colors[propertyName] = value; }
 		public Color GetColor(string propertyName) { Color c; return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-		public void SetTexture(string propertyName, Texture value) { m_Textures[propertyName] = value; }
-		public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
 	}
 
 	public abstract class Texture : Object
@@ -67,23 +64,17 @@ namespace UnityEngine
 		public abstract int height { get; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture2D : Texture
 	{
 		private readonly int m_Width, m_Height;
 		private Color[] m_Pixels;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		public Texture2D(int width, int height)
 		{
 			m_Width = width; m_Height = height;
-			this.format = format;
 			m_Pixels = new Color[width * height];
 		}
 
-		public TextureFormat format { get; private set; }
 		public override int width { get { return m_Width; } }
 		public override int height { get { return m_Height; } }
 
@@ -98,8 +89,6 @@ namespace UnityEngine
 			if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color;
 		}
 
-		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			Color[] block = new Color[blockWidth * blockHeight];
@@ -112,12 +101,6 @@ namespace UnityEngine
 		{
 			if (colors.Length != m_Pixels.Length) throw new System.ArgumentException("Texture2D.SetPixels: wrong number of pixels");
 			System.Array.Copy(colors, m_Pixels, colors.Length);
-		}
-
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			for (int j = 0; j < blockHeight; j++)
-				System.Array.Copy(colors, j * blockWidth, m_Pixels, (y + j) * m_Width + x, blockWidth);
 		}
 
 		public void Apply() { }

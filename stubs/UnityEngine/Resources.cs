@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
 		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
-		public override string ToString() { return text; }
 	}
 
 	public static class Resources

@@ -27,11 +27,9 @@ namespace UnityEngine
 		// As in Unity, the request is a GET when there is no post data and a POST otherwise.
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
-			Task.Run(() => Run(postData, headers));
+			Task.Run(() => Run(url, postData, headers));
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return m_Done; } }
 		public string error { get { return m_Error; } }
 		public float progress { get { return m_Done ? 1f : m_Total > 0 ? (float)Interlocked.Read(ref m_Received) / m_Total : 0f; } }
@@ -60,12 +58,9 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0) { return new WWW(url); }
 
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
-
 		public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
 
-		private async Task Run(byte[] postData, Dictionary<string, string> headers)
+		private async Task Run(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			try
 			{

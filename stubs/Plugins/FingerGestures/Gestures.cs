@@ -10,7 +10,6 @@ public static class FingerGestures
 	{
 		public int Index;
 		public Vector2 StartPosition, Position, PreviousPosition;
-		public float StartTime;
 	}
 }
 
@@ -26,12 +25,11 @@ public class SwipeGesture : Gesture
 {
 	public FingerGestures.SwipeDirection Direction;
 	public Vector2 Move;
-	public float Velocity;
 }
 
 public class PinchGesture : Gesture
 {
-	public float Delta, Gap;
+	public float Delta;
 }
 
 public class DragGesture : Gesture
@@ -42,7 +40,7 @@ public class DragGesture : Gesture
 public delegate void GestureEventHandler<T>(T gesture) where T : Gesture;
 
 // Polls Input each frame. A session lasts from the first finger down until the last one is up.
-public abstract class GestureRecognizer<T> : MonoBehaviour where T : Gesture, new()
+public abstract class GestureRecognizer<T> : MonoBehaviour where T : Gesture
 {
 	public event GestureEventHandler<T> OnGesture;
 
@@ -53,6 +51,7 @@ public abstract class GestureRecognizer<T> : MonoBehaviour where T : Gesture, ne
 	public void Update()
 	{
 		List<FingerGestures.Finger> seen = new List<FingerGestures.Finger>();
+		foreach (FingerGestures.Finger f in down) f.PreviousPosition = f.Position;
 		for (int i = 0; i < Input.touchCount; i++)
 		{
 			Touch t = Input.GetTouch(i);
@@ -62,11 +61,10 @@ public abstract class GestureRecognizer<T> : MonoBehaviour where T : Gesture, ne
 			{
 				if (ending) continue;
 				if (down.Count == 0) { session.Clear(); sessionStart = Time.time; }
-				f = new FingerGestures.Finger { Index = t.fingerId, StartPosition = t.position, Position = t.position, StartTime = Time.time };
+				f = new FingerGestures.Finger { Index = t.fingerId, StartPosition = t.position, PreviousPosition = t.position };
 				down.Add(f);
 				session.Add(f);
 			}
-			f.PreviousPosition = f.Position;
 			f.Position = t.position;
 			if (!ending) seen.Add(f);
 		}

@@ -27,7 +27,7 @@ public class SwipeRecognizer : GestureRecognizer<SwipeGesture>
 		Vector2 move = f.Position - f.StartPosition;
 		float ax = Mathf.Abs(move.x), ay = Mathf.Abs(move.y);
 		if (duration > MaxDuration || move.magnitude < MinDistance || Mathf.Min(ax, ay) > Mathf.Max(ax, ay) * MaxDeviation) return;
-		SwipeGesture g = new SwipeGesture { Move = move, Velocity = move.magnitude / Mathf.Max(duration, 0.001f) };
+		SwipeGesture g = new SwipeGesture { Move = move };
 		if (ax >= ay) g.Direction = move.x > 0f ? FingerGestures.SwipeDirection.Right : FingerGestures.SwipeDirection.Left;
 		else g.Direction = move.y > 0f ? FingerGestures.SwipeDirection.Up : FingerGestures.SwipeDirection.Down;
 		Raise(g, f.StartPosition, session);
@@ -41,9 +41,8 @@ public class PinchRecognizer : GestureRecognizer<PinchGesture>
 	{
 		if (down.Count != 2) return;
 		FingerGestures.Finger a = down[0], b = down[1];
-		float gap = Vector2.Distance(a.Position, b.Position);
-		float delta = gap - Vector2.Distance(a.PreviousPosition, b.PreviousPosition);
-		if (Mathf.Abs(delta) > 0.0001f) Raise(new PinchGesture { Delta = delta, Gap = gap }, (a.Position + b.Position) * 0.5f, down);
+		float delta = Vector2.Distance(a.Position, b.Position) - Vector2.Distance(a.PreviousPosition, b.PreviousPosition);
+		if (Mathf.Abs(delta) > 0.0001f) Raise(new PinchGesture { Delta = delta }, (a.Position + b.Position) * 0.5f, down);
 	}
 }
 
