@@ -12,6 +12,7 @@ namespace Altetia.Net
 	public class WebServiceManager
 	{
 		private Queue<WebService> m_PendingServices;
+		private WebService m_Current;
 
 		public WebServiceManager()
 		{
@@ -47,15 +48,12 @@ namespace Altetia.Net
 				Log.VTrace("Enqueuing Service");
 				m_PendingServices.Enqueue(_service);
 								
-				// This starts the service just enqueued even if another is still running, so the
-				// queue only holds back services added while the queue is already non-empty.
 				CheckPendingQueue();
 			}
 			else
 			{
 				Log.VTrace("Ignoring Queue, Calling Immediately");
-				// Bypasses the queue, but its success or failure still advances the queue because
-				// the manager's handlers are attached above.
+				// Bypasses the queue; its end only lets a queued service start if none is running.
 				_service.Call();
 			}
 
@@ -64,12 +62,12 @@ namespace Altetia.Net
 
 		private void CheckPendingQueue()
 		{
-			if (m_PendingServices.Count > 0)
+			if (m_Current == null && m_PendingServices.Count > 0)
 			{
-				WebService s = m_PendingServices.Dequeue();
+				m_Current = m_PendingServices.Dequeue();
 				Log.VTrace("Calling Service from Queue");
 
-				s.Call();
+				m_Current.Call();
 			}
 		}
 
@@ -79,6 +77,7 @@ namespace Altetia.Net
 
 			// Detached so a reused service object does not advance the queue twice.
 			_service.OnSuccess -= OnServiceSuccess;
+			if (_service == m_Current) m_Current = null;
 
 			CheckPendingQueue();
 		}
@@ -88,6 +87,7 @@ namespace Altetia.Net
 			Log.VTrace("Service Failure " + _service);
 
 			_service.OnFailure -= OnServiceFailure;
+			if (_service == m_Current) m_Current = null;
 
 			CheckPendingQueue();
 		}

@@ -59,7 +59,7 @@ namespace ValreRio.ValdaLor.Core
 			ARMarkerToTextureBehaviour arMarkerToTexture = markerToTexture.GetComponent<ARMarkerToTextureBehaviour>();
 
 			GameObject arCamera = Create("ARCamera", typeof(Camera));
-			arCamera.transform.position = new Vector3(0f, 500f, 0f);
+			arCamera.transform.position = new Vector3(0f, 70f, 0f);
 			arCamera.transform.LookAt(Vector3.zero);
 
 			GameObject feed = Create("CamFeed", typeof(CamFeed));

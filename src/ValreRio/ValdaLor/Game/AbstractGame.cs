@@ -72,6 +72,7 @@ public class AbstractGame:MonoBehaviour {
 			if(firstTime)
 				PlayIn();
 			else {
+				GestureRecognizers.instance.PinchRecognizer.OnGesture -= HandleOnPinchGesture;
 				GestureRecognizers.instance.PinchRecognizer.OnGesture += HandleOnPinchGesture;
 				isEnabled = true;
 				gameObject.SetActive(true);

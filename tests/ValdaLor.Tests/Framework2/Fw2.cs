@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Altetia.Asset;
+using Altetia.Data.VO;
+using Altetia.Interaction;
+using Altetia.Util;
+using UnityEngine;
+
+namespace ValdaLor.Tests
+{
+	/// <summary>Shared bits of the Framework2 tests.</summary>
+	static class Fw2
+	{
+		public static readonly int Layer = LayerMask.NameToLayer("FW2Input");
+		static Camera s_Cam;
+		static bool s_Loaded;
+
+		// A frame, then what KAppScaffold (not made in-process) does in one.
+		public static void Frames(int n, float dt = 0.1f)
+		{
+			for (int i = 0; i < n; i++)
+			{
+				Host.Frame(dt);
+				UpdateUtil.PreUpdate();
+				UpdateUtil.Update();
+				UpdateUtil.LateUpdate();
+			}
+		}
+
+		public static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, float z = 0f)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = new Vector3(x, y, z);
+			return go;
+		}
+
+		// A serialized private field, as the scene sets it.
+		public static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		}
+
+		public static void Near(Vector3 expected, Vector3 actual)
+		{
+			Xunit.Assert.True((expected - actual).magnitude <= 1e-3f, "expected " + expected + ", got " + actual);
+		}
+
+		public static void Kill(params GameObject[] objects)
+		{
+			foreach (GameObject go in objects) UnityEngine.Object.Destroy(go);
+			Frames(1);
+		}
+
+		// A touch at pixels from the screen centre, seen through InteractionManager by our camera on our layer (kept: cameras stay added).
+		public static void Press(float x, float y, TouchPhase phase)
+		{
+			if (s_Cam == null)
+			{
+				GameObject go = new GameObject("[FW2 Camera]");
+				go.transform.position = new Vector3(0f, 0f, -100f);
+				s_Cam = go.AddComponent<Camera>();
+				s_Cam.orthographic = true;
+				s_Cam.depth = -50f;
+				InteractionManager.Instance.AddCamera(s_Cam, InteractionManager.CameraRayCastType.TYPE_2D, 1 << Layer);
+			}
+			s_Cam.orthographicSize = Screen.height / 2f;
+			Host.SetTouches(new Touch { position = new Vector2(Screen.width / 2f + x, Screen.height / 2f + y), phase = phase, tapCount = 1 });
+			Frames(1);
+		}
+
+		public static void Tap(float x, float y)
+		{
+			Press(x, y, TouchPhase.Began);
+			Press(x, y, TouchPhase.Ended);
+			Host.SetTouches();
+		}
+
+		// Library FW2Lib: FW2Sheet (a sprite collection prefab written beside the program) and FW2Track (no file: no clip).
+		public static void LoadLibrary()
+		{
+			if (s_Loaded) return;
+			s_Loaded = true;
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "InternalLibrariesSource", "FW2Lib", "SizeCommon");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "FW2Sheet.prefab"), "{\"name\":\"FW2Sheet\",\"components\":[\"tk2dSpriteCollectionData\"]}");
+			if (AssetManager.Instance.SizeFallback == null) AssetManager.Instance.SizeFallback = new[] { "SizeCommon" };
+			List<AssetVO> manifest = new List<AssetVO> { new AssetVO { Key = "FW2Sheet", Path = "FW2Sheet" }, new AssetVO { Key = "FW2Track", Path = "FW2Track" } };
+			AssetPackageVO package = new AssetPackageVO { IsInternal = true, SizeKey = "SizeCommon", BytesTotal = 1, Manifest = manifest };
+			AssetManager.Instance.LoadLibrary(new AssetLibraryVO { Key = "FW2Lib", Sizes = new Dictionary<string, AssetPackageVO> { { "SizeCommon", package } } });
+			Frames(3);
+		}
+	}
+}

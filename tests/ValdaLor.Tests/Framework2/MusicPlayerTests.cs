@@ -1,0 +1,52 @@
+using Altetia.Audio;
+using UnityEngine;
+using Xunit;
+
+namespace ValdaLor.Tests
+{
+	public class MusicPlayerTests
+	{
+		[Fact]
+		public void TrackFadesInThenTellsListeners()
+		{
+			Fw2.LoadLibrary();
+			AudioManager audio = AudioManager.Create();
+			MusicPlayer player = new MusicPlayer(audio, 3);
+			int told = 0;
+			player.OnActiveMusicFadeInComplete += (s, e) => told++;
+			AudioElement track = player.PlayTrack("FW2Track", 1f);
+			Assert.Equal(0f, track.Volume);
+			Fw2.Frames(5);
+			Assert.InRange(track.Volume, 0.4f, 0.6f);
+			Assert.Equal(0, told);
+			Fw2.Frames(6);
+			Assert.Equal(1f, track.Volume);
+			Assert.Equal(1, told);
+			player.Dispose();
+			Fw2.Kill(audio.gameObject);
+		}
+
+		[Fact]
+		public void NoFadeTellsAtOnceAndANewTrackStopsTheOld()
+		{
+			Fw2.LoadLibrary();
+			AudioManager audio = AudioManager.Create();
+			MusicPlayer player = new MusicPlayer(audio, 3);
+			int told = 0;
+			player.OnActiveMusicFadeInComplete += (s, e) => told++;
+			AudioElement first = player.PlayTrack("FW2Track", -1f);
+			Assert.Equal(1, told);
+			Assert.Equal(1f, first.Volume);
+			// The library's track is silent (no clip file); give its source a clip so playing shows.
+			AudioSource source = audio.GetComponentInChildren<AudioSource>();
+			source.clip = AudioClip.Create("fw2", 44100, 1, 44100, false);
+			Assert.True(source.isPlaying);
+			AudioElement second = player.PlayTrack("FW2Track");
+			Assert.False(source.isPlaying);
+			Assert.NotSame(first, second);
+			Assert.Equal(2, told);
+			player.Dispose();
+			Fw2.Kill(audio.gameObject);
+		}
+	}
+}

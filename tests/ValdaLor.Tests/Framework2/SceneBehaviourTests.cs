@@ -1,0 +1,295 @@
+using System;
+using System.Reflection;
+using Altetia.Audio;
+using Altetia.UIControl.Button;
+using UnityEngine;
+using ValreRio.ValdaLor.Controls;
+using ValreRio.ValdaLor.Data;
+using ValreRio.ValdaLor.Data.Content;
+using ValreRio.ValdaLor.Game;
+using Xunit;
+using KartCameras = ValreRio.ValdaLor.Utils.CameraUtil;
+
+namespace ValdaLor.Tests
+{
+	public class SceneBehaviourTests
+	{
+		static T Add<T>(GameObject go, params object[] fields) where T : Component
+		{
+			bool was = go.activeSelf;
+			go.SetActive(false);
+			T c = go.AddComponent<T>();
+			for (int i = 0; i < fields.Length; i += 2) Fw2.Set(c, (string)fields[i], fields[i + 1]);
+			go.SetActive(was);
+			return c;
+		}
+
+		[Fact]
+		public void OrbitCameraCirclesItsTargetAndCloudsTurn()
+		{
+			GameObject target = new GameObject("FW2OrbitTarget"), cam = new GameObject("FW2Orbit"), cloud = new GameObject("FW2Cloud");
+			target.transform.position = new Vector3(0f, 1f, 0f);
+			cam.transform.position = new Vector3(0f, 1f, -10f);
+			Add<OrbitCam>(cam, "target", target.transform);
+			Fw2.Near(Vector3.forward, cam.transform.forward);
+			Add<CloudRotation>(cloud);
+			Fw2.Frames(10);
+			float a = 10f * Mathf.Deg2Rad;
+			Fw2.Near(new Vector3(-10f * Mathf.Sin(a), 1f, -10f * Mathf.Cos(a)), cam.transform.position);
+			Assert.True(Vector3.Angle(cam.transform.forward, target.transform.position - cam.transform.position) < 0.01f);
+			Assert.Equal(10f, cloud.transform.localEulerAngles.y, 2);
+			Fw2.Kill(target, cam, cloud);
+		}
+
+		[Fact]
+		public void ButtonShrinksWhileHeldUntilItsFeedbackIsDestroyed()
+		{
+			GameObject btnGo = new GameObject("FW2ScaleBtn"), fxGo = new GameObject("FW2ScaleFx");
+			btnGo.layer = Fw2.Layer;
+			btnGo.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
+			ScaleButtonTween fx = Add<ScaleButtonTween>(fxGo, "targetBtn", btnGo.AddComponent<KSimpleButton>());
+			Fw2.Press(0f, 0f, TouchPhase.Began);
+			Fw2.Frames(4);
+			Fw2.Near(new Vector3(0.95f, 0.95f, 1f), btnGo.transform.localScale);
+			Fw2.Press(0f, 0f, TouchPhase.Ended);
+			Fw2.Frames(4);
+			Fw2.Near(Vector3.one, btnGo.transform.localScale);
+			UnityEngine.Object.Destroy(fx);
+			Fw2.Press(0f, 0f, TouchPhase.Began);
+			Fw2.Frames(4);
+			Fw2.Near(Vector3.one, btnGo.transform.localScale);
+			Fw2.Tap(0f, 0f);
+			Fw2.Kill(btnGo, fxGo);
+		}
+
+		[Fact]
+		public void DemoSweepsTheParticlesEmittingOnlyWhileMoving()
+		{
+			GameObject go = new GameObject("FW2Demo");
+			ParticleSystem particles = Fw2.Child(go, "particles").AddComponent<ParticleSystem>();
+			Add<Demo>(go, "particles", particles);
+			Assert.True(particles.isPlaying && !particles.enableEmission);
+			Fw2.Frames(2, 0.5f);
+			Fw2.Near(new Vector3(1.8f, 0.7f, -1.9f), particles.transform.position);
+			Assert.False(particles.enableEmission);
+			Fw2.Frames(6, 0.5f);
+			Assert.True(particles.enableEmission);
+			Assert.InRange(particles.transform.position.x, -1.79f, 1.79f);
+			Fw2.Frames(4, 0.5f);
+			Assert.False(particles.enableEmission);
+			Fw2.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
+			Fw2.Frames(41, 0.5f);
+			Assert.False(particles.enableEmission);
+			Fw2.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
+			Fw2.Kill(go);
+		}
+
+		[Fact]
+		public void WireframeHandlerShowsChildrenOnlyWhileDetectedOrTracked()
+		{
+			GameObject go = new GameObject("FW2Wire"), model = Fw2.Child(go, "model"), hidden = Fw2.Child(go, "hidden");
+			go.AddComponent<TrackableBehaviour>().TrackableName = "FW2Marker";
+			go.AddComponent<WireframeTrackableEventHandler>();
+			hidden.SetActive(false);
+			Behaviour[] parts = { model.AddComponent<WireframeBehaviour>(), hidden.AddComponent<WireframeBehaviour>() };
+			Renderer look = hidden.AddComponent<MeshRenderer>();
+			Collider box = model.AddComponent<BoxCollider>();
+			Fw2.Frames(1);
+			Func<bool, bool> all = on => look.enabled == on && box.enabled == on && Array.TrueForAll(parts, p => p.enabled == on);
+			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.NOT_FOUND, true);
+			Assert.True(all(false));
+			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.TRACKED, true);
+			Assert.True(all(true));
+			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.EXTENDED_TRACKED, true);
+			Assert.True(all(false));
+			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.DETECTED, true);
+			Assert.True(all(true));
+			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.NOT_FOUND, true);
+			Fw2.Kill(go);
+		}
+
+		// The game's sound holders (MusicLibrary.instance, AppContent.AUDIO_MANAGER) for one test; Dispose puts the old ones back.
+		sealed class Sound : IDisposable
+		{
+			readonly MusicLibrary oldLibrary = MusicLibrary.instance;
+			readonly AudioManager oldAudio = AppContent.AUDIO_MANAGER;
+			public readonly AudioManager Audio = AppContent.AUDIO_MANAGER = AudioManager.Create();
+			readonly GameObject library = new GameObject("FW2Music");
+
+			public Sound()
+			{
+				library.AddComponent<MusicLibrary>().jewelsAudio = new[] { AudioClip.Create("fw2jewel", 44100, 1, 44100, false) };
+			}
+
+			public void Dispose()
+			{
+				MusicLibrary.instance = oldLibrary;
+				AppContent.AUDIO_MANAGER = oldAudio;
+				Fw2.Kill(library, Audio.gameObject);
+			}
+		}
+
+		[Fact]
+		public void JewelSpinsUntilAKartTakesIt()
+		{
+			using Sound sound = new Sound();
+			GameObject root = new GameObject("FW2Jewel"), a = Fw2.Child(root, "a"), b = Fw2.Child(root, "b");
+			GameObject other = new GameObject("FW2Rock"), kart = new GameObject("FW2JewelKart");
+			kart.tag = "PhysicsKart";
+			a.SetActive(false);
+			b.SetActive(false);
+			root.transform.localScale = Vector3.one * 0.5f;
+			int taken = 0;
+			Action onTaken = () => taken++;
+			AppData.OnJewelCollision += onTaken;
+			JewelController jewel = Add<JewelController>(root, "jewels", new[] { a, b });
+			Assert.True(a.activeSelf != b.activeSelf);
+			Transform shown = (a.activeSelf ? a : b).transform;
+			Fw2.Frames(20);
+			Assert.NotEqual(0f, shown.localEulerAngles.y);
+			jewel.OnTriggerEnter(other.AddComponent<BoxCollider>());
+			Fw2.Frames(5);
+			Assert.True(root.activeSelf);
+			jewel.OnTriggerEnter(kart.AddComponent<BoxCollider>());
+			Quaternion spin = shown.localRotation;
+			Fw2.Frames(5);
+			Assert.False(root.activeSelf);
+			Assert.Equal(1, taken);
+			Fw2.Near(Vector3.one * 0.5f, root.transform.localScale);
+			Assert.Equal(spin, shown.localRotation);
+			Assert.Single(sound.Audio.GetComponentsInChildren<AudioSource>());
+			AppData.DispatchDestroyActiveGame();
+			Assert.True(AppData.OnGameEnabled == null || Array.TrueForAll(AppData.OnGameEnabled.GetInvocationList(), d => d.Target != jewel));
+			AppData.OnJewelCollision -= onTaken;
+			Fw2.Kill(root, other, kart);
+		}
+
+		[Fact]
+		public void RampJumpsKartsHeadingAlongItOncePerEntry()
+		{
+			GameObject ramp = new GameObject("FW2Ramp"), kart = new GameObject("FW2RampKart"), rock = new GameObject("FW2RampRock");
+			kart.tag = "PhysicsKart";
+			Collider kartBox = kart.AddComponent<BoxCollider>();
+			JumpController jump = Add<JumpController>(ramp, "isFacingRight", true);
+			int left = 0, right = 0;
+			Action onLeft = () => left++, onRight = () => right++;
+			AppData.OnJumpLeftCollision += onLeft;
+			AppData.OnJumpRightCollision += onRight;
+			jump.OnTriggerEnter(rock.AddComponent<BoxCollider>());
+			kart.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
+			jump.OnTriggerEnter(kartBox);
+			Assert.Equal(0, left + right);
+			kart.transform.rotation = Quaternion.Euler(0f, 40f, 0f);
+			jump.OnTriggerStay(kartBox);
+			jump.OnTriggerStay(kartBox);
+			jump.OnTriggerEnter(kartBox);
+			Assert.Equal((1, 0), (left, right));
+			jump.OnTriggerExit(kartBox);
+			Fw2.Set(jump, "isFacingRight", false);
+			jump.OnTriggerEnter(kartBox);
+			Assert.Equal((1, 1), (left, right));
+			AppData.OnJumpLeftCollision -= onLeft;
+			AppData.OnJumpRightCollision -= onRight;
+			Fw2.Kill(ramp, kart, rock);
+		}
+
+		// A track: floor top at y 0, a wall whose face is at z 2.9, the target cube at z 8; the kart at the origin facing it.
+		sealed class Track : IDisposable
+		{
+			static readonly FieldInfo s_Cameras = typeof(KartCameras).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+			readonly object oldCameras = s_Cameras.GetValue(null);
+			readonly Sound sound = new Sound();
+			public readonly GameObject Root = new GameObject("FW2KartTrack"), Cube, Kart;
+			public readonly KartController Controller;
+
+			public Track()
+			{
+				GameObject floor = Fw2.Child(Root, "floor", 0f, -0.5f, 0f), wall = Fw2.Child(Root, "wall", 0f, 0.5f, 3f);
+				floor.layer = LayerMask.NameToLayer("FW2Floor");
+				wall.layer = LayerMask.NameToLayer("FW2Wall");
+				floor.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 20f);
+				wall.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 0.2f);
+				Cube = Fw2.Child(Root, "posCube", 0f, 0f, 8f);
+				Kart = Fw2.Child(Root, "kart", 0f, 0.3f, 0f);
+				Add<KartCameras>(Fw2.Child(Root, "cameras"), "twoDCamera", Fw2.Child(Root, "2d").AddComponent<Camera>());
+				Controller = Add<KartController>(Kart, "sceneRoot", Root, "posCube", Cube,
+					"rightBumperReference", Fw2.Child(Kart, "r", 0.2f, 0.5f, 0.3f).transform, "leftBumperReference", Fw2.Child(Kart, "l", -0.2f, 0.5f, 0.3f).transform,
+					"gameInputMaskLayer", (LayerMask)(1 << floor.layer), "boundaryCollisionLayer", (LayerMask)(1 << wall.layer));
+			}
+
+			public float Z { get { return Kart.transform.localPosition.z; } }
+
+			public void Hold(int fingers, int frames)
+			{
+				Touch[] touches = new Touch[fingers];
+				for (int i = 0; i < fingers; i++) touches[i] = new Touch { fingerId = i, position = new Vector2(10f * i, 0f), phase = TouchPhase.Began };
+				Host.SetTouches(touches);
+				Fw2.Frames(frames);
+				Host.SetTouches();
+				Fw2.Frames(1);
+			}
+
+			public void Dispose()
+			{
+				AppData.DispatchDestroyActiveGame();
+				s_Cameras.SetValue(null, oldCameras);
+				sound.Dispose();
+				Fw2.Kill(Root);
+			}
+		}
+
+		[Fact]
+		public void KartDrivesTowardTheTargetWhileHeldOnTheFloor()
+		{
+			using Track track = new Track();
+			Assert.False(track.Kart.activeSelf);
+			track.Kart.SetActive(true);
+			AppData.DispatchKartEnable();
+			track.Hold(1, 13);
+			float z = track.Z;
+			Assert.InRange(z, 0.5f, 1.5f);
+			Assert.Equal(0f, track.Kart.transform.localPosition.y, 3);
+			Fw2.Near(Vector3.forward, track.Kart.transform.forward);
+			Fw2.Frames(10);
+			Assert.InRange(track.Z, z, z + 0.6f);
+			z = track.Z;
+			Fw2.Frames(5);
+			Assert.Equal(z, track.Z);
+		}
+
+		[Fact]
+		public void KartWaitsForEnableIgnoresTwoFingersBouncesOffWallsAndStopsNearTheTarget()
+		{
+			using Track track = new Track();
+			track.Kart.SetActive(true);
+			track.Hold(1, 10);
+			Assert.Equal(0f, track.Z);
+			AppData.DispatchKartEnable();
+			track.Hold(2, 10);
+			Assert.Equal(0f, track.Z);
+			bool bounced = false;
+			float last = 0f, most = 0f;
+			Host.SetTouches(new Touch { position = Vector2.zero, phase = TouchPhase.Began });
+			for (int i = 0; i < 40; i++)
+			{
+				Fw2.Frames(1);
+				bounced |= track.Z < last - 0.01f;
+				last = track.Z;
+				most = Mathf.Max(most, last);
+			}
+			Assert.True(bounced);
+			Assert.InRange(most, 1.5f, 1.9f);
+			Host.SetTouches();
+			Fw2.Frames(20);
+			track.Cube.transform.localPosition = track.Kart.transform.localPosition + new Vector3(0f, 0f, -0.2f);
+			last = track.Z;
+			track.Hold(1, 10);
+			Assert.Equal(last, track.Z);
+			KartController kart = track.Controller;
+			AppData.DispatchDestroyActiveGame();
+			Fw2.Frames(1);
+			Assert.False(kart);
+			Assert.True(AppData.OnKartEnable == null || Array.TrueForAll(AppData.OnKartEnable.GetInvocationList(), d => d.Target != (object)kart));
+		}
+	}
+}
