@@ -7,39 +7,36 @@ namespace ValdaLor.Tests
 {
 	public class CameraAnchorTests
 	{
-		static AnchorHelper Helper(AnchorHelperEnum anchor)
+		static Transform Helper(AnchorHelperEnum anchor)
 		{
 			GameObject go = new GameObject("FW2Anchored");
 			go.SetActive(false);
 			go.transform.position = new Vector3(5f, 6f, 7f);
 			go.AddComponent<AnchorHelper>().Anchor = anchor;
 			go.SetActive(true);
-			return go.GetComponent<AnchorHelper>();
+			return go.transform;
 		}
 
-		// A camera at (100, 50) seeing 400 units high: edges at y -150 and 250, x 100 -/+ half the width.
-		static Camera MakeCamera()
+		// A fresh manager on a camera at (100, 50) seeing 400 units high: edges at y -150 and 250, x 100 -/+ half.
+		static Camera Anchors(out float half)
 		{
-			GameObject go = new GameObject("FW2AnchorCam");
-			go.transform.position = new Vector3(100f, 50f, -10f);
-			Camera cam = go.AddComponent<Camera>();
+			CameraAnchorManager.Instance.Dispose();
+			Camera cam = new GameObject("FW2AnchorCam").AddComponent<Camera>();
+			cam.transform.position = new Vector3(100f, 50f, -10f);
 			cam.orthographic = true;
 			cam.orthographicSize = 200f;
+			half = 200f * Screen.width / Screen.height;
+			CameraAnchorManager.Instance.CreateAnchors(cam);
+			Fw2.Frames(1);
 			return cam;
 		}
 
 		[Fact]
-		public void HelpersSnapToTheCameraEdges()
+		public void HelperSnapsToItsCameraCorner()
 		{
-			CameraAnchorManager.Instance.Dispose();
-			Camera cam = MakeCamera();
-			float half = 200f * Screen.width / Screen.height;
-			CameraAnchorManager.Instance.CreateAnchors(cam);
-			Fw2.Frames(1);
-			AnchorHelper corner = Helper(AnchorHelperEnum.TOP_RIGHT);
-			Assert.Equal(100f + half, corner.transform.position.x, 2);
-			Assert.Equal(250f, corner.transform.position.y, 2);
-			Assert.Equal(7f, corner.transform.position.z, 2);
+			Camera cam = Anchors(out float half);
+			Transform corner = Helper(AnchorHelperEnum.TOP_RIGHT);
+			Fw2.Near(new Vector3(100f + half, 250f, 7f), corner.position);
 			CameraAnchorManager.Instance.Dispose();
 			Fw2.Kill(cam.gameObject, corner.gameObject);
 		}
@@ -49,19 +46,17 @@ namespace ValdaLor.Tests
 		{
 			CameraAnchorManager.Instance.Dispose();
 			Assert.Equal(Vector3.zero, CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.TOP_LEFT));
-			Camera cam = MakeCamera();
-			float half = 200f * Screen.width / Screen.height;
-			CameraAnchorManager.Instance.CreateAnchors(cam);
+			Camera cam = Anchors(out float half);
 			CameraAnchorManager.Instance.CreateAnchors(cam);
 			Fw2.Frames(1);
-			Fw2.Near(new Vector3(100f - half, -150f, 0f), CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.BOTTOM_LEFT));
-			AnchorHelper left = Helper(AnchorHelperEnum.ONLY_LEFT), right = Helper(AnchorHelperEnum.ONLY_RIGHT);
-			AnchorHelper top = Helper(AnchorHelperEnum.ONLY_TOP), bottom = Helper(AnchorHelperEnum.ONLY_BOTTOM);
-			Fw2.Near(new Vector3(100f - half, 6f, 7f), left.transform.position);
-			Fw2.Near(new Vector3(100f + half, 6f, 7f), right.transform.position);
-			Fw2.Near(new Vector3(5f, 250f, 7f), top.transform.position);
-			Fw2.Near(new Vector3(5f, -150f, 7f), bottom.transform.position);
 			Assert.Equal(9, GameObject.Find("[Camera Anchor Manager]").transform.childCount);
+			Fw2.Near(new Vector3(100f - half, -150f, 0f), CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.BOTTOM_LEFT));
+			Transform left = Helper(AnchorHelperEnum.ONLY_LEFT), right = Helper(AnchorHelperEnum.ONLY_RIGHT);
+			Transform top = Helper(AnchorHelperEnum.ONLY_TOP), bottom = Helper(AnchorHelperEnum.ONLY_BOTTOM);
+			Fw2.Near(new Vector3(100f - half, 6f, 7f), left.position);
+			Fw2.Near(new Vector3(100f + half, 6f, 7f), right.position);
+			Fw2.Near(new Vector3(5f, 250f, 7f), top.position);
+			Fw2.Near(new Vector3(5f, -150f, 7f), bottom.position);
 			CameraAnchorManager.Instance.Dispose();
 			Fw2.Kill(cam.gameObject, left.gameObject, right.gameObject, top.gameObject, bottom.gameObject);
 		}

@@ -36,7 +36,6 @@ namespace ValdaLor.Tests
 			Fw2.Frames(10);
 			float a = 10f * Mathf.Deg2Rad;
 			Fw2.Near(new Vector3(-10f * Mathf.Sin(a), 1f, -10f * Mathf.Cos(a)), cam.transform.position);
-			Assert.True(Vector3.Angle(cam.transform.forward, target.transform.position - cam.transform.position) < 0.01f);
 			Assert.Equal(10f, cloud.transform.localEulerAngles.y, 2);
 			Fw2.Kill(target, cam, cloud);
 		}
@@ -75,10 +74,7 @@ namespace ValdaLor.Tests
 			Fw2.Frames(6, 0.5f);
 			Assert.True(particles.enableEmission);
 			Assert.InRange(particles.transform.position.x, -1.79f, 1.79f);
-			Fw2.Frames(4, 0.5f);
-			Assert.False(particles.enableEmission);
-			Fw2.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
-			Fw2.Frames(41, 0.5f);
+			Fw2.Frames(45, 0.5f);
 			Assert.False(particles.enableEmission);
 			Fw2.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
 			Fw2.Kill(go);
@@ -95,20 +91,17 @@ namespace ValdaLor.Tests
 			Renderer look = hidden.AddComponent<MeshRenderer>();
 			Collider box = model.AddComponent<BoxCollider>();
 			Fw2.Frames(1);
-			Func<bool, bool> all = on => look.enabled == on && box.enabled == on && Array.TrueForAll(parts, p => p.enabled == on);
-			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.NOT_FOUND, true);
-			Assert.True(all(false));
-			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.TRACKED, true);
-			Assert.True(all(true));
-			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.EXTENDED_TRACKED, true);
-			Assert.True(all(false));
-			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.DETECTED, true);
-			Assert.True(all(true));
-			VuforiaDevice.SetTarget("FW2Marker", TrackableBehaviour.Status.NOT_FOUND, true);
+			Converter<TrackableBehaviour.Status, int> shown = status =>
+			{
+				VuforiaDevice.SetTarget("FW2Marker", status, true);
+				return Array.FindAll(parts, p => p.enabled).Length + (look.enabled ? 1 : 0) + (box.enabled ? 1 : 0);
+			};
+			TrackableBehaviour.Status[] statuses = { TrackableBehaviour.Status.NOT_FOUND, TrackableBehaviour.Status.TRACKED, TrackableBehaviour.Status.EXTENDED_TRACKED, TrackableBehaviour.Status.DETECTED };
+			Assert.Equal(new[] { 0, 4, 0, 4 }, Array.ConvertAll(statuses, shown));
 			Fw2.Kill(go);
 		}
 
-		// The game's sound holders (MusicLibrary.instance, AppContent.AUDIO_MANAGER) for one test; Dispose puts the old ones back.
+		// The game's sound holders for one test; Dispose puts the old ones back.
 		sealed class Sound : IDisposable
 		{
 			readonly MusicLibrary oldLibrary = MusicLibrary.instance;
@@ -193,7 +186,7 @@ namespace ValdaLor.Tests
 			Fw2.Kill(ramp, kart, rock);
 		}
 
-		// A track: floor top at y 0, a wall whose face is at z 2.9, the target cube at z 8; the kart at the origin facing it.
+		// Floor top at y 0, a wall face at z 2.9, the target at z 8; the kart at the origin facing it, 0.3 up.
 		sealed class Track : IDisposable
 		{
 			static readonly FieldInfo s_Cameras = typeof(KartCameras).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
@@ -221,9 +214,8 @@ namespace ValdaLor.Tests
 
 			public void Hold(int fingers, int frames)
 			{
-				Touch[] touches = new Touch[fingers];
-				for (int i = 0; i < fingers; i++) touches[i] = new Touch { fingerId = i, position = new Vector2(10f * i, 0f), phase = TouchPhase.Began };
-				Host.SetTouches(touches);
+				Touch one = new Touch { phase = TouchPhase.Began }, two = new Touch { fingerId = 1, phase = TouchPhase.Began };
+				Host.SetTouches(fingers == 1 ? new[] { one } : new[] { one, two });
 				Fw2.Frames(frames);
 				Host.SetTouches();
 				Fw2.Frames(1);

@@ -21,12 +21,11 @@ namespace ValdaLor.Tests
 			Assert.Null(launcher.RootGameObject);
 			Assert.Equal(1, loads);
 			Assert.Equal("FW2App", Application.loadedLevelName);
-			// Started in the app scene itself: nothing happens.
 			KSceneLauncher inApp = Launcher(again);
 			Fw2.Frames(1);
 			Assert.True(again);
 			Assert.Equal(1, loads);
-			// A scene that fails to load is reported, not thrown.
+			// A scene that fails to load is logged.
 			Host.Scenes["FW2App"] = () => throw new System.InvalidOperationException("no scene");
 			Application.LoadLevel("FW2Other");
 			KSceneLauncher failing = Launcher(again);
@@ -49,9 +48,8 @@ namespace ValdaLor.Tests
 			return launcher;
 		}
 
-		// DestroyAllUtil destroys every live root object, the framework's holders too (AssetManager's managed assets holder,
-		// the anchor root, HOTween's driver...). So the roots that were there before the test are hung under the util's own
-		// object, which it spares, for that one frame, and put back as roots after.
+		// DestroyAllUtil destroys every live root, the framework's holders too (AssetManager's assets holder, HOTween's driver...),
+		// so the roots already there are hung under the util's own object, which it spares, for that frame, then put back.
 		[Fact]
 		public void DestroyAllDropsEveryOtherRootThenLoadsTheScene()
 		{

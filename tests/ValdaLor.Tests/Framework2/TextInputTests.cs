@@ -8,8 +8,7 @@ namespace ValdaLor.Tests
 {
 	public class TextInputTests
 	{
-		// As EnterCodeModal's codeInput: text from x -190 to the end marker at 190 (38 characters of the stand-in's font), cursor 4 past it;
-		// plus a clear button to the right.
+		// As EnterCodeModal's codeInput (room for 38 characters of the stand-in's font), plus a clear button on the right.
 		static KTextInput Build(out KSimpleButton clear)
 		{
 			GameObject root = new GameObject("FW2TextInput");
