@@ -42,9 +42,9 @@ namespace ValdaLor.Tests
 			string output = PlayerRun.Run(ToCodeEntry + "type 3dcolor\nwait 1\nshow\ntap continueBtn\nwait 4\nshow\n", data);
 			PlayerRun.InOrder(output, "MODAL: EnterCodeModal", "InputTextField: 3DCOLOR", "SAVE_OK", "ERROR: SuccessModal", "YOU DID IT");
 			// Unlocked: the next start asks nothing and the download view offers every page.
-			output = PlayerRun.Run("wait 8\ntap printBookBtn\nwait 3\nswipe right 2 600\nwait 4\nshow\n", data);
+			output = PlayerRun.Run("wait 8\ntap printBookBtn\nwait 3\nswipe right 2 600\nwait 4\nshow\ntap downloadBlingoBtn\n", data);
 			Assert.DoesNotContain("OwnBookModal", output);
-			PlayerRun.InOrder(output, "VIEW: DownloadView", "button downloadKatsumaBtn", "button downloadBlingoBtn", "button downloadKartBtn");
+			PlayerRun.InOrder(output, "VIEW: DownloadView", "button downloadKatsumaBtn", "button downloadBlingoBtn", "button downloadKartBtn", "[WebView] http");
 		}
 
 		[Fact]
