@@ -17,16 +17,9 @@ namespace ValdaLor.Tests
 		static Camera s_Cam;
 		static bool s_Loaded;
 
-		// A frame, then what KAppScaffold (not made in-process) does in one.
 		public static void Frames(int n, float dt = 0.1f)
 		{
-			for (int i = 0; i < n; i++)
-			{
-				Host.Frame(dt);
-				UpdateUtil.PreUpdate();
-				UpdateUtil.Update();
-				UpdateUtil.LateUpdate();
-			}
+			Fw1.Step(n, dt);
 		}
 
 		public static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, float z = 0f)
@@ -40,7 +33,7 @@ namespace ValdaLor.Tests
 		// A serialized private field, as the scene sets it.
 		public static void Set(object target, string field, object value)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+			GameRig.Set(target, field, value);
 		}
 
 		public static void Near(Vector3 expected, Vector3 actual)
