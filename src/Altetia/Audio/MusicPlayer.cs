@@ -26,10 +26,11 @@ namespace Altetia.Audio
 
         public AudioElement PlayTrack(string _key, float _fadeInTime = 0.0f, EaseType _ease = EaseType.Linear)
         {
-            // Only one track is active at a time, so the previous one is stopped before a new one
-            // starts.
+            // Only one track is active at a time, so the previous one is stopped, with its fade,
+            // before a new one starts.
             if (m_ActiveTrack != null)
             {
+                HOTween.Kill(m_ActiveTrack);
                 m_ActiveTrack.Stop();
             }
 

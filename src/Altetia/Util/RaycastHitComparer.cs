@@ -26,9 +26,13 @@ namespace Altetia.Util
 			{
 				return 1;
 			}
-			else
+			else if(aVector.sqrMagnitude < bVector.sqrMagnitude)
 			{
 				return -1;
+			}
+			else
+			{
+				return 0;
 			}
 		}
 	}

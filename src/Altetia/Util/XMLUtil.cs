@@ -68,7 +68,7 @@ namespace Altetia.Util
 		public static T GetInnerTextOrDefault<T>(XmlNode el, T defaultVal)
 		{
 			string value = el.InnerText;
-			return value != null ? (T)System.Convert.ChangeType(value, typeof(T)) : defaultVal;
+			return !string.IsNullOrEmpty(value) ? (T)System.Convert.ChangeType(value, typeof(T)) : defaultVal;
 		}
 	}
 }

@@ -40,13 +40,15 @@ namespace ValdaLor.Tests
 		}
 
 		[Fact]
-		public void LaterXmlReplacesEntriesAndMissingKeysOrFontsThrow()
+		public void LaterXmlReplacesEntriesEmptyTextShowsTheErrorAndMissingKeysOrFontsThrow()
 		{
 			LocaleManager locale = new LocaleManager();
 			locale.AddLangXML(Xml);
-			locale.AddLangXML("<LangManifest><TextItem Key=\"hi\">Bye {name}</TextItem></LangManifest>");
+			locale.AddLangXML("<LangManifest><TextItem Key=\"hi\">Bye {name}</TextItem><TextItem Key=\"empty\"></TextItem></LangManifest>");
 			tk2dTextMesh label = Text("label");
 			tk2dFontData font = label.font;
+			locale.SetText("empty", label);
+			Assert.Equal("ERROR: NO VALUE FOUND FOR empty", label.text);
 			locale.SetText("hi", label);
 			Assert.Equal("Bye {name}", label.text);
 			Assert.Equal(Vector3.one, label.scale);

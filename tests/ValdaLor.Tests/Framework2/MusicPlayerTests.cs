@@ -27,24 +27,26 @@ namespace ValdaLor.Tests
 		}
 
 		[Fact]
-		public void NoFadeTellsAtOnceAndANewTrackStopsTheOld()
+		public void NoFadeTellsAtOnceAndANewTrackStopsTheOldWithItsFade()
 		{
 			Fw2.LoadLibrary();
 			AudioManager audio = AudioManager.Create();
 			MusicPlayer player = new MusicPlayer(audio, 3);
 			int told = 0;
 			player.OnActiveMusicFadeInComplete += (s, e) => told++;
-			AudioElement first = player.PlayTrack("FW2Track", -1f);
-			Assert.Equal(1, told);
-			Assert.Equal(1f, first.Volume);
+			AudioElement first = player.PlayTrack("FW2Track", 1f);
 			// The library's track is silent (no clip file); give its source a clip so playing shows.
 			AudioSource source = audio.GetComponentInChildren<AudioSource>();
 			source.clip = AudioClip.Create("fw2", 44100, 1, 44100, false);
 			Assert.True(source.isPlaying);
-			AudioElement second = player.PlayTrack("FW2Track");
+			Fw2.Frames(5);
+			AudioElement second = player.PlayTrack("FW2Track", -1f);
 			Assert.False(source.isPlaying);
 			Assert.NotSame(first, second);
-			Assert.Equal(2, told);
+			Assert.Equal(1f, second.Volume);
+			Assert.Equal(1, told);
+			Fw2.Frames(11);
+			Assert.Equal(1, told);
 			player.Dispose();
 			Fw2.Kill(audio.gameObject);
 		}

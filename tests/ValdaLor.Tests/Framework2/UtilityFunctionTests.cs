@@ -71,8 +71,10 @@ namespace ValdaLor.Tests
 			Fw2.Near(new Vector3(4f, -1f, -1f), all.min);
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (float x in new[] { 9f, -3f, 1f, 4f }) hits.Add(new RaycastHit { point = new Vector3(x, 0f, 0f) });
-			hits.Sort(new RaycastHitComparer(new Vector3(2f, 0f, 0f)));
+			RaycastHitComparer nearestFirst = new RaycastHitComparer(new Vector3(2f, 0f, 0f));
+			hits.Sort(nearestFirst);
 			Assert.Equal(new[] { 1f, 4f, -3f, 9f }, hits.ConvertAll(h => h.point.x));
+			Assert.Equal(0, nearestFirst.Compare(hits[0], new RaycastHit { point = new Vector3(3f, 0f, 0f) }));
 			Assert.Equal("Btn", AssetUtil.StripAssetName("Btn2X(Clone)"));
 			Assert.Equal("BgSky", AssetUtil.StripAssetName("Bg4XSky1X"));
 			Fw2.Kill(root);
