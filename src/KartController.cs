@@ -133,8 +133,8 @@ public class KartController : MonoBehaviour
 
 		Ray inputRay = CameraUtil.GetTwoDCamera().ScreenPointToRay(Input.mousePosition);
 
-		//ignore if input is on ui
-		if(Physics.Raycast(inputRay, 10000f, uiDisplayMask|uiInputMask)) return;
+		//ignore if input is on ui, but still see a release there
+		if(Physics.Raycast(inputRay, 10000f, uiDisplayMask|uiInputMask) && !Input.GetMouseButtonUp(0)) return;
 
 		if(Input.GetMouseButtonDown(0))
 		{

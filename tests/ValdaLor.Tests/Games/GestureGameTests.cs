@@ -67,6 +67,8 @@ namespace ValdaLor.Tests
 				Assert.Null(rig.Shown<GameHelpARModal>("TUTORIAL"));
 				rig.Tap(GameRig.Centre);
 				Assert.True(Anim(game).IsPlaying("swipeUp"));
+				// Destroyed while the help it asked for is still loading.
+				AppData.DispatchShowInstructions();
 				game.Destroy();
 			}
 		}
@@ -149,6 +151,7 @@ namespace ValdaLor.Tests
 				rig.Run(1.2f);
 				rig.Swipe(GameRig.Centre, new Vector2(-200f, 0f));
 				Assert.True(Anim(game).IsPlaying("swipeLeft"));
+				AppData.DispatchShowInstructions();
 				game.Destroy();
 			}
 		}
@@ -164,6 +167,9 @@ namespace ValdaLor.Tests
 				KatsumaFreeGuestureGame game = Build<KatsumaFreeGuestureGame>(rig, "KatsumaFreeGame", 1000f);
 				Transform root = Anim(game).transform.parent;
 				rig.Capture();
+				// Lost and found again during the grow-in: pinch is still handled once.
+				game.DisableGame();
+				game.EnableGame();
 				rig.Run(1.5f);
 				Assert.Equal((1, 1), (shown, dismissed));
 				Assert.Null(rig.Shown<GameHelpARModal>("TUTORIAL"));
@@ -202,12 +208,20 @@ namespace ValdaLor.Tests
 				GameScaffold.activeGame = null;
 				GameScaffold.activeGameObjectName = null;
 				KatsumaFreeGuestureGame game = null;
-				UnityEngine.Host.Scenes["KatsumaFreeScene"] = () => game = Build<KatsumaFreeGuestureGame>(rig, "KatsumaFreeGame", 1000f);
+				int loads = 0;
+				UnityEngine.Host.Scenes["KatsumaFreeScene"] = () => { loads++; game = Build<KatsumaFreeGuestureGame>(rig, "KatsumaFreeGame", 1000f); };
 				try
 				{
 					target.SetActive(true);
 					rig.Run(0.1f);
 					Assert.Null(game);
+					Assert.Equal(new Color(1f, 0f, 0f, 0.15f), border.GetComponentInChildren<Renderer>().material.color);
+					// Detected, tracked and lost while the scene loads: one load, enabled when found again.
+					VuforiaDevice.SetTarget(rig.TargetName, TrackableBehaviour.Status.DETECTED, true);
+					VuforiaDevice.SetTarget(rig.TargetName, TrackableBehaviour.Status.TRACKED, true);
+					VuforiaDevice.SetTarget(rig.TargetName, TrackableBehaviour.Status.NOT_FOUND, true);
+					rig.Run(1.5f);
+					Assert.Equal(1, loads);
 					rig.Capture();
 					Assert.Same(game, GameScaffold.activeGame);
 					Assert.Same(scaffold.transform, game.transform.parent);

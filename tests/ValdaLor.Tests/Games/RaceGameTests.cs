@@ -113,6 +113,12 @@ namespace ValdaLor.Tests
 				Assert.Null(rig.Shown<PlayAgainModal>("MODAL"));
 				Assert.Matches("^00:\\^CF6E82FFF2[78]$", HudText(rig, "time"));
 				Assert.Equal("X^CF6E82FFF0", HudText(rig, "multiplier"));
+
+				// The target is lost as the round ends, while the play-again modal still loads.
+				bool ended = false;
+				AppData.OnKartDisable += () => ended = true;
+				while (!ended) Host.Frame(GameRig.Step);
+				race.DisableGame();
 				race.Destroy();
 			}
 		}
@@ -126,6 +132,7 @@ namespace ValdaLor.Tests
 				List<JewelController> jewels = race.GetComponentsInChildren<JewelController>(true).ToList();
 				System.Func<int> shown = () => jewels.Count(j => j.gameObject.activeSelf);
 				StartRound(rig);
+				AppData.DispatchResetGame();
 				Assert.Equal(0, shown());
 				rig.Run(5.2f);
 				Assert.Equal(1, shown());
@@ -189,6 +196,25 @@ namespace ValdaLor.Tests
 				rig.Touches(GameRig.Finger(0, GameRig.Centre, TouchPhase.Began), GameRig.Finger(1, at, TouchPhase.Began));
 				rig.Run(0.3f);
 				Assert.Equal(steered, target.position);
+				rig.Touches(GameRig.Finger(0, GameRig.Centre, TouchPhase.Ended), GameRig.Finger(1, at, TouchPhase.Ended));
+
+				// Pressed on the track, dragged onto an interface element and released there; when the element
+				// hides, the kart slows to a stop.
+				GameObject panel = rig.Make("panel", typeof(BoxCollider));
+				panel.layer = LayerMask.NameToLayer("UIInput");
+				panel.transform.position = new Vector3(-400f, 0f, 0f);
+				panel.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+				panel.SetActive(true);
+				GameRig.Set(Part(race, "physicsKart").GetComponent<KartController>(), "uiInputMask", (LayerMask)(1 << panel.layer));
+				rig.Touches(GameRig.Finger(0, at, TouchPhase.Began));
+				rig.Run(1f);
+				rig.Touches(GameRig.Finger(0, rig.ScreenOf(panel.transform), TouchPhase.Moved));
+				rig.Touches(GameRig.Finger(0, rig.ScreenOf(panel.transform), TouchPhase.Ended));
+				panel.SetActive(false);
+				rig.Run(2.5f);
+				Vector3 stopped = kart.localPosition;
+				rig.Run(1f);
+				Assert.Equal(stopped, kart.localPosition);
 				race.Destroy();
 			}
 		}

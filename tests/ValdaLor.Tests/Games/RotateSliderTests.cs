@@ -3,6 +3,7 @@ using UnityEngine;
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Game;
+using ValreRio.ValdaLor.UI.Control.Slider;
 using ValreRio.ValdaLor.UI.HUD;
 using Xunit;
 
@@ -38,6 +39,18 @@ namespace ValdaLor.Tests
 					rig.Touches(GameRig.Finger(0, at + new Vector2(1000f, 0f), TouchPhase.Began));
 					rig.Touches(GameRig.Finger(0, at + new Vector2(1000f, 0f), TouchPhase.Ended));
 					Assert.Equal(90f, game.transform.localEulerAngles.y, 2);
+
+					// Released off the thumb, then dragged again: one change a frame, as in the first drag.
+					int changes = 0;
+					rig.Shown<GameUI>("HUD").GetComponentInChildren<Slider>().OnPercentageChange += p => changes++;
+					for (int drag = 0; drag < 2; drag++)
+					{
+						at = rig.ScreenOf(thumb);
+						rig.Touches(GameRig.Finger(0, at, TouchPhase.Began));
+						rig.Touches(GameRig.Finger(0, at - new Vector2(400f, 0f), TouchPhase.Moved));
+						rig.Touches(GameRig.Finger(0, at - new Vector2(400f, 0f), TouchPhase.Ended));
+					}
+					Assert.Equal(4, changes);
 				}
 				finally
 				{

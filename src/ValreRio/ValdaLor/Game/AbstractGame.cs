@@ -105,7 +105,7 @@ public class AbstractGame:MonoBehaviour {
 			playInCallID = 0;
 		}
 		// A delay of 0.25 s after activating; pinch is attached only when the tween finishes, so
-		// no pinch arrives mid-grow.
+		// no pinch arrives mid-grow, and only if the game is still enabled then.
 		playInCallID = UpdateUtil.CallLaterSeconds(0.25f, PlayInEnumerator);
 	}
 
@@ -115,6 +115,10 @@ public class AbstractGame:MonoBehaviour {
 		// Kills any running tween on the root so two scale tweens never compete.
 		HOTween.Kill(sceneRoot.transform);
 		HOTween.To(sceneRoot.transform, 1, new TweenParms().Prop("localScale", initialSceneScale).Ease(EaseType.EaseOutBack).OnComplete(()=>{
+			// A game disabled meanwhile gets pinch back from its next EnableGame, which may already
+			// have attached it.
+			if(!gameObject.activeSelf) return;
+			GestureRecognizers.instance.PinchRecognizer.OnGesture -= HandleOnPinchGesture;
 			GestureRecognizers.instance.PinchRecognizer.OnGesture += HandleOnPinchGesture;
 
 			AppData.DispatchPlayInComplete();

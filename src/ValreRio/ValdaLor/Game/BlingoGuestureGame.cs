@@ -126,7 +126,9 @@ public class BlingoGuestureGame : GuestureGame {
 		// tutorial layer cleared so no callback reaches a destroyed game.
 		if(helpARModal != null) {
 			helpARModal.OnComplete -= HandleHelpARModalOnComplete;
-			helpARModal.UIInstance.OnPlayOutComplete -= HandleHelpARModalOnPlayOutComplete;
+			// The instance is null while the modal is still loading.
+			if(helpARModal.UIInstance != null)
+				helpARModal.UIInstance.OnPlayOutComplete -= HandleHelpARModalOnPlayOutComplete;
 			helpARModal = null;
 
 			AppContent.UI_MANAGER.ClearLayer("TUTORIAL");

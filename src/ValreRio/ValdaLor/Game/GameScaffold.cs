@@ -105,7 +105,8 @@ public class GameScaffold:MonoBehaviour {
 
 	IEnumerator WaitForCurrentLoad () {
 		// Polls once per second until both the shared flag and the async operation show the
-		// current load done, so two additive loads never overlap.
+		// current load done, so two additive loads never overlap; a load that brought this
+		// scaffold's own game is not repeated.
 		while(isLoading) {
 			yield return new WaitForSeconds(1);
 		}
@@ -116,7 +117,7 @@ public class GameScaffold:MonoBehaviour {
 			}
 		}
 
-		PrepNewGame();
+		if(GameObjectName != activeGameObjectName) PrepNewGame();
 	}
 
 	void PrepNewGame () {
@@ -173,11 +174,11 @@ public class GameScaffold:MonoBehaviour {
 		go.transform.localScale = Vector3.one;
 		
 		loadedGames.Add(game);
+		activeGame = game;
 		// If the target was lost during loading, the game is stored but not enabled; a later
 		// EnableGame then enables it through activeGame.
 		if(isEnabled)
 		{
-			activeGame = game;
 			activeGame.EnableGame();
 			AppData.DispatchNewGame();
 		}

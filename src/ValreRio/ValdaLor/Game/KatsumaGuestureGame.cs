@@ -155,7 +155,9 @@ namespace ValreRio.ValdaLor.Game
 			if(helpARModal != null)
 			{
 				helpARModal.OnComplete -= HandleHelpARModalOnComplete;
-				helpARModal.UIInstance.OnPlayOutComplete -= HandleHelpARModalOnPlayOutComplete;
+				// The instance is null while the modal is still loading.
+				if(helpARModal.UIInstance != null)
+					helpARModal.UIInstance.OnPlayOutComplete -= HandleHelpARModalOnPlayOutComplete;
 				helpARModal = null;
 				
 				// An open help modal is cleared from the TUTORIAL layer so it does not outlive the

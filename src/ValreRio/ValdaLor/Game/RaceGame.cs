@@ -545,6 +545,8 @@ namespace ValreRio.ValdaLor.Game {
 				kartUI.UIInstance.SetMultiplier = "X^CF6E82FFF" + jewelsCollected;
 			}
 
+			// Removing first keeps one set of handlers when a reset comes during a running round.
+			RemoveListeners();
 			AddListeners();
 		}
 
@@ -670,14 +672,16 @@ namespace ValreRio.ValdaLor.Game {
 			physicsKart.gameObject.SetActive(false);
 			track.gameObject.SetActive(false);
 
-			if(kartUI != null) {
+			if(kartUI != null && kartUI.UIInstance != null) {
 				kartUI.UIInstance.gameObject.SetActive(false);
 			}
 
 			//More forceful way of clearing the game
 			if(playAgainModal != null) {
 				playAgainModal.OnComplete -= HandlePlayAgainOnComplete;
-				playAgainModal.UIInstance.OnPlayOutComplete -= HandlePlayAgainOnPlayOutComplete;
+				// The instance is null while the modal is still loading.
+				if(playAgainModal.UIInstance != null)
+					playAgainModal.UIInstance.OnPlayOutComplete -= HandlePlayAgainOnPlayOutComplete;
 				playAgainModal = null;
 				AppContent.UI_MANAGER.ClearLayer("MODAL");
 			}
@@ -688,7 +692,8 @@ namespace ValreRio.ValdaLor.Game {
 
 			if(helpARModal != null) {
 				helpARModal.OnComplete -= HandleHelpARModalOnComplete;
-				helpARModal.UIInstance.OnPlayOutComplete -= HandleHelpARModalOnPlayOutComplete;
+				if(helpARModal.UIInstance != null)
+					helpARModal.UIInstance.OnPlayOutComplete -= HandleHelpARModalOnPlayOutComplete;
 				helpARModal = null;
 				AppContent.UI_MANAGER.ClearLayer("TUTORIAL");
 			}
@@ -700,7 +705,9 @@ namespace ValreRio.ValdaLor.Game {
 
 			if(playAgainModal != null) {
 				playAgainModal.OnComplete -= HandlePlayAgainOnComplete;
-				playAgainModal.UIInstance.OnPlayOutComplete -= HandlePlayAgainOnPlayOutComplete;
+				// The instance is null while the modal is still loading.
+				if(playAgainModal.UIInstance != null)
+					playAgainModal.UIInstance.OnPlayOutComplete -= HandlePlayAgainOnPlayOutComplete;
 				playAgainModal = null;
 				AppContent.UI_MANAGER.ClearLayer("MODAL");
 			}

@@ -20,7 +20,7 @@ namespace ValreRio.ValdaLor.UI.Control
 			FullCapture
 		};
 
-		private CaptureState currentState;
+		private CaptureState? currentState;
 
 		[SerializeField]
 		private Renderer rendererTop;
@@ -59,8 +59,8 @@ namespace ValreRio.ValdaLor.UI.Control
 		// Updaters
 		//
 		private void Start() {
-			// Runs before the first update so the red tint is set even though currentState starts
-			// at NoCapture and setBorder would otherwise skip it.
+			// Runs before the first update so the red tint is set; currentState starts unset, so
+			// setBorder does not skip it.
 			setBorder(CaptureState.NoCapture);
  
 			resizeBorders();
@@ -138,7 +138,7 @@ namespace ValreRio.ValdaLor.UI.Control
 
 		private void resizeBorders() {
 			tk2dCamera cam = AppContent.CAMERA_2D_UI;
-			Debugging.Assert(cam == null, "tk2dCamera cam cannot be null");
+			Debugging.Assert(cam != null, "tk2dCamera cam cannot be null");
 		}
 
 		private void disableAllBorders() {

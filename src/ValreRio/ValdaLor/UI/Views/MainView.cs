@@ -307,6 +307,13 @@ namespace ValreRio.ValdaLor.UI.Views
 			printBookBtn = null;
 			audioBtn = null;
 
+			// The question may still be playing out, so its handler is detached before the field is
+			// cleared.
+			if (ownBookModal != null && ownBookModal.UIInstance != null)
+			{
+				ownBookModal.UIInstance.OnPlayOutComplete -= HandleOnOwnBookModalPlayOutComplete;
+			}
+
 			parentsModal = null;
 			ownBookModal = null;
 		}

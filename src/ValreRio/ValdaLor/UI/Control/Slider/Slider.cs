@@ -107,6 +107,8 @@ namespace ValreRio.ValdaLor.UI.Control.Slider
 			// OnDragThumb twice.
 			ThumbBtn.OnDown -= OnThumbDown;
 			ThumbBtn.OnUp += OnThumbUp;
+			// Awake already attached one release-outside handler; removing it first keeps one.
+			ThumbBtn.OnUpOutside -= OnThumbUp;
 			ThumbBtn.OnUpOutside += OnThumbUp;
 			UpdateUtil.OnUpdate += OnDragThumb;
 		}
