@@ -21,6 +21,7 @@ namespace ValreRio.ValdaLor.AR
 
         #region Static
         private static ImageTargetLibrary instance = null;
+        private static bool isViewOpen = false;
         #endregion
         #region Unity methods
         void Awake()
@@ -48,17 +49,19 @@ namespace ValreRio.ValdaLor.AR
                     target.SetActive( shouldEnable );
                 }
             }
-            // Each enable opens the GAME_VIEW_ACTIVE timed event, and each disable closes it.
+            // Each enable opens the GAME_VIEW_ACTIVE timed event, and a disable closes it if a view
+            // was open, so switching off at Awake tracks no quit.
             if( shouldEnable == true )
             {
                 TrackingManager.Instance.TrackEvent( "GAME_VIEW_LOADED" );
                 TrackingManager.Instance.TrackTimedEvent( "GAME_VIEW_ACTIVE" );
             }
-            else
+            else if( isViewOpen )
             {
                 TrackingManager.Instance.TrackEvent( "UI_GAME_VIEW_QUIT" );
                 TrackingManager.Instance.EndTimedEvent( "GAME_VIEW_ACTIVE" );
             }
+            isViewOpen = shouldEnable;
             instance.ARCamera.SetActive( shouldEnable );
             instance.CamFeed.SetActive( shouldEnable );
         }

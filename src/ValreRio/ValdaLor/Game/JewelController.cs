@@ -18,6 +18,7 @@ namespace ValreRio.ValdaLor.Game
 
 		private GameObject activeJewel;
 		private Vector3 initialScale;
+		private Vector3 initialJewelPosition;
 
 		public void Awake()
 		{
@@ -28,6 +29,7 @@ namespace ValreRio.ValdaLor.Game
 			activeJewel.gameObject.SetActive(true);
 
 			initialScale = transform.localScale;
+			initialJewelPosition = activeJewel.transform.localPosition;
 
 			AppData.OnGameEnabled += HandleOnGameEnabled;
 			AppData.OnGameDisabled += HandleOnGameDisabled;
@@ -93,10 +95,11 @@ namespace ValreRio.ValdaLor.Game
 
 		public void StartAnimation()
 		{
-			// A yoyo loop moves the jewel 0.05 forward on z and back. Random durations and delays
-			// keep several jewels out of sync.
+			// A yoyo loop moves the jewel to 0.05 forward on z of its first position and back, so a
+			// bob cut short by StopAnimation does not push the next one further. Random durations
+			// and delays keep several jewels out of sync.
 			HOTween.To(activeJewel.transform, UnityEngine.Random.Range(6f, 24f), new TweenParms()
-				.Prop("localPosition", new Vector3(activeJewel.transform.localPosition.x, activeJewel.transform.localPosition.y, activeJewel.transform.localPosition.z+0.05f))
+				.Prop("localPosition", new Vector3(initialJewelPosition.x, initialJewelPosition.y, initialJewelPosition.z+0.05f))
 				.Loops(int.MaxValue, LoopType.Yoyo)
 				.Delay(UnityEngine.Random.Range(0f, 1.5f)));
 

@@ -271,9 +271,9 @@ namespace ValreRio.ValdaLor.UI.HUD
 				GameScaffold.activeGame.transform.localEulerAngles = animEuler;
 				
 				Dictionary<string, string> _options = new Dictionary<string, string>();
-                _options.Add("NewScale", percentage.ToString());
+                _options.Add("NewRotation", percentage.ToString());
 				_options.Add( "AR Experience", GameScaffold.activeGame.ARExperienceID );
-                TrackingManager.Instance.TrackEvent("UI_GAME_PHASE_RECAPTURE", _options);
+                TrackingManager.Instance.TrackEvent("UI_GAME_ROTATE", _options);
 			}
 		}
 		

@@ -50,7 +50,11 @@ namespace ValreRio.ValdaLor.UI.Control.Slider
 			ThumbBtn.OnDown += OnThumbDown;
 			ThumbBtn.OnUpOutside += OnThumbUp;
 
-			SetPercentage(Percentage);
+			// Percentage is cleared first so SetPercentage does not skip the stored value and the
+			// thumb is placed to match it.
+			float percent = Percentage;
+			Percentage = -1f;
+			SetPercentage(percent);
 		}
 
 		void OnBtnIncrease(object send, InteractionEventArgs e)
