@@ -505,13 +505,15 @@ namespace Altetia.Asset
 			for(i = 0; i < max; i++)
 			{
 				AssetVO vo = _assets[i];
-				// Every key in the manifest must be present; one that was skipped under IGNORE or
-				// removed by a later OVERWRITE makes this throw, and the AssetVOs before it are
-				// already removed and disposed.
-				if(!m_GlobalAssetsLookup.Remove(vo.Key))
+				Asset asset;
+				// Only the entries this package added go: a key it skipped under IGNORE, or that a
+				// later OVERWRITE took, belongs to another package (or to none, once that one is
+				// unloaded) and stays as it is.
+				if(!m_GlobalAssetsLookup.TryGetValue(vo.Key, out asset) || asset.DataVO != vo)
 				{
-					throw new Exception("Tried to remove asset with Key " + vo.Key + " but it didn't exist! Something is very wrong.");
+					continue;
 				}
+				m_GlobalAssetsLookup.Remove(vo.Key);
 				vo.Dispose();
 			}
 		}

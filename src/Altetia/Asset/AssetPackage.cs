@@ -123,6 +123,8 @@ namespace Altetia.Asset
 				Log.ETrace("Package Load had the following error when loading from "+this.m_URL+" with AssetBundleVersion "+this.m_DataVO.AssetBundleVersion+": "+this.m_WWW.error, LOG_CHANNEL);
 				Log.VTrace("Time Taken: "+(Time.realtimeSinceStartup - this.m_StartLoadTimeStamp), LOG_CHANNEL);
 				this.CleanWWW();
+				// Back to UNLOADED, so a later Load starts the download again.
+				this.State = LoadableStateEnum.UNLOADED;
 				this.DecrementLiveRequests();
 			}
 			else if (this.m_WWW.isDone)
@@ -130,11 +132,11 @@ namespace Altetia.Asset
 				this.m_AssetBundle = this.m_WWW.assetBundle;
 				this.CleanWWW();
 				
-				// If every requester unloaded during the download, OnLoaded is not raised. The
-				// decrement keeps the count at 0 and starts expiry, because the bundle is now set.
-				if (this.m_LiveRequests > 0) // We actually don't have to expire this package
-					this.HandleLoadComplete();
-				else
+				// The package is LOADED even if every requester unloaded during the download, so a
+				// Load before it expires finds it loaded. Then the decrement keeps the count at 0 and
+				// starts expiry, because the bundle is now set.
+				this.HandleLoadComplete();
+				if (this.m_LiveRequests == 0) // We have to expire this package
 					this.DecrementLiveRequests();
 			}
 		}

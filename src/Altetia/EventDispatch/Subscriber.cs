@@ -84,10 +84,9 @@ namespace Altetia.EventDispatch
                 return;
             }
 
-            List<Action> subscribers = m_Subscriptions[_key];
-            // The count is captured before the loop. A callback that unsubscribes during Issue
-            // shrinks the list and can make a later index throw, and callbacks added during Issue
-            // are not run.
+            // A copy of the list is walked, so a callback that unsubscribes during Issue skips no
+            // other callback, and callbacks added during Issue are not run.
+            List<Action> subscribers = new List<Action>(m_Subscriptions[_key]);
             for (int i = 0, len = subscribers.Count; i<len; i++)
             {
                 Action action = subscribers[i];

@@ -263,9 +263,9 @@ namespace Altetia.Interaction
                 RaycastHit2D hit = m_State.Hit2D;
                 Vector2 point = hit.point;
                 Ray ray = m_State.CameraRay;
-                // The 2D re-cast starts at the hit point, at the hit object's z. A collider
-                // exactly at that depth may be hit again.
-                ray.origin = new Vector3(point.x, point.y, hit.transform.position.z);
+                // The 2D re-cast starts at the hit point, just past the hit object's z, so the
+                // collider just hit is not hit again.
+                ray.origin = new Vector3(point.x, point.y, hit.transform.position.z) + ray.direction * 0.001f;
 
                 hit = Physics2D.GetRayIntersection(ray, m_State.CameraFarClipPlane, m_State.CameraMaskValue);
                 if (hit.collider != null)
@@ -282,9 +282,9 @@ namespace Altetia.Interaction
             {
                 RaycastHit hit = m_State.Hit3D;
                 Ray ray = m_State.CameraRay;
-                // The 3D ray is advanced to the previous hit distance. The next raycast can return
-                // the same collider if the ray starts on its surface.
-                ray.origin += ray.direction * hit.distance;
+                // The 3D ray starts just past the previous hit point, inside or beyond that
+                // collider, so the next raycast does not return it again.
+                ray.origin = hit.point + ray.direction * 0.001f;
 
                 if (Physics.Raycast(ray, out hit, m_State.CameraFarClipPlane, m_State.CameraMaskValue))
                 {

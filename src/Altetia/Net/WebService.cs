@@ -195,8 +195,8 @@ namespace Altetia.Net
                     {
                         foreach (KeyValuePair<string, string> entry in m_Params)
                         {                        
-                            // Keys and values are inserted without URL encoding.
-                            internalUrl = internalUrl + entry.Key + "=" + entry.Value.ToString() + "&";
+                            // Keys and values are URL encoded, so a space, '&', '=' or '#' stays in its value.
+                            internalUrl = internalUrl + Uri.EscapeDataString(entry.Key) + "=" + Uri.EscapeDataString(entry.Value) + "&";
                         }
                     }
                     internalUrl = internalUrl.Substring(0, internalUrl.Length - 1);

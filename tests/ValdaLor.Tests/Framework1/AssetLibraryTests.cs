@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Altetia.Data.VO;
 using Altetia.Asset;
 using Altetia.Enum;
 using UnityEngine;
@@ -41,18 +44,25 @@ namespace ValdaLor.Tests
 			AssetManager am = AssetManager.Instance;
 			var first = Fw1.Library("fw1.merge", "ErrorModal");
 			first.Sizes["Fw1Unused"] = Fw1.Package("fw1.unusedSize", "ErrorModal");
-			am.LoadLibrary(first.Key);
+			AssetLibraryLoader firstLoader = am.LoadLibrary(first.Key);
 			Fw1.Step();
 			Func<string> served = () => am.GetNewAsset<GameObject>("fw1.merge").name;
 			Assert.Equal("ErrorModal", served());
 			// Sizes outside AssetManager.SizeFallback are not loaded.
 			Assert.Throws<NullReferenceException>(() => am.GetNewAsset<GameObject>("fw1.unusedSize"));
 
-			am.LoadLibrary(Fw1.Library("fw1.merge", "SuccessModal").Key, AssetVOMergeEnum.IGNORE);
+			AssetLibraryLoader ignored = am.LoadLibrary(Fw1.Library("fw1.merge", "SuccessModal").Key, AssetVOMergeEnum.IGNORE);
 			Fw1.Step();
+			Assert.Equal("ErrorModal", served());
+			// Unloading a package leaves a key that another package serves.
+			ignored.Unload();
+			Fw1.Step(25);
 			Assert.Equal("ErrorModal", served());
 			am.LoadLibrary(Fw1.Library("fw1.merge", "SuccessModal").Key, AssetVOMergeEnum.OVERWRITE);
 			Fw1.Step();
+			Assert.Equal("SuccessModal", served());
+			firstLoader.Unload();
+			Fw1.Step(25);
 			Assert.Equal("SuccessModal", served());
 			am.LoadLibrary(Fw1.Library("fw1.merge", "MainView").Key);
 			Assert.Throws<Exception>(() => Fw1.Step());
@@ -84,6 +94,31 @@ namespace ValdaLor.Tests
 			Fw1.Step(5);
 			Assert.False(managed);
 			Assert.Throws<NullReferenceException>(() => am.GetNewAsset<GameObject>("fw1.expiry"));
+		}
+
+		[Fact]
+		public void DownloadedPackageLoadsAgainAfterAnErrorOrAnUnloadDuringTheDownload()
+		{
+			AssetManager am = AssetManager.Instance;
+			AssetLibraryVO vo = Fw1.Library("fw1.download", "ErrorModal");
+			vo.Sizes["SizeCommon"].IsInternal = false;
+			AssetLibraryLoader failed = am.LoadLibrary(vo.Key);
+			AssetPackage package = failed.AssetLibraries[0].AssetPackages[0];
+			Action<Func<bool>> until = done => { for (int i = 0; i < 300 && !done(); i++) { Fw1.Step(1, 0.001f); Thread.Sleep(10); } };
+			// No host is set, so the download fails.
+			until(() => package.State != LoadableStateEnum.LOADING);
+			Assert.Equal(LoadableStateEnum.UNLOADED, package.State);
+			failed.Unload();
+			string bundle = Path.Combine(PlayerRun.NewDataFolder(), "bundle");
+			File.WriteAllText(bundle, "b");
+			Fw2.Set(package, "m_URL", new Uri(bundle).AbsoluteUri);
+			am.LoadLibrary(vo.Key).Unload();
+			until(() => package.BytesLoaded == package.BytesTotal);
+			// Asked again before it expires, it is loaded.
+			bool done = false;
+			am.LoadLibrary(vo.Key).OnComplete += (s, e) => done = true;
+			Fw1.Step(1, 0.001f);
+			Assert.True(done);
 		}
 	}
 }

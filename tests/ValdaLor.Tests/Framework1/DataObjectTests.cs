@@ -74,6 +74,12 @@ namespace ValdaLor.Tests
 			Assert.False(empty.isMuted);
 			Assert.Throws<KeyNotFoundException>(() => new Fw1VO().Serialization.DeserializeFromJSONString("{\"Count\":1}"));
 			Assert.Throws<InvalidCastException>(() => new UserDataVO().Serialization.DeserializeFromJSONString("[1]"));
+			// The serialized dictionary outlives the objects that made it.
+			Dictionary<string, object> kept = vo.Serialization.SerializeToDictionary();
+			vo.User.Dispose();
+			vo.Dispose();
+			Assert.Equal(3, kept["Count"]);
+			Assert.Equal(true, ((Dictionary<string, object>)kept["User"])["isMuted"]);
 		}
 
 		[Fact]

@@ -122,20 +122,19 @@ namespace ValdaLor.Tests
 		public void ContinueCastPassesThePressToTheObjectBehind()
 		{
 			Cameras();
-			var log = new List<string>();
-			InteractiveObject front = Watched(log, "front", Top, 0f), back = Watched(log, "back", Top, 0f, 10f);
-			BoxCollider2D frontCollider = front.GetComponent<BoxCollider2D>();
-			// The re-cast starts at the front's depth, so the front steps aside while it passes on.
-			front.OnDown += (s, e) =>
+			// On the 2D camera, then on the 3D one.
+			foreach (int layer in new[] { Top, Low })
 			{
-				frontCollider.enabled = false;
-				InteractionManager.Instance.ContinueCast();
-				frontCollider.enabled = true;
-			};
-			Tap(0f);
-			Assert.Equal(new[] { "front focus", "front down", "front blur", "back focus", "back down",
-				"front up", "front pressed", "back blur", "front focus", "back outside" }, log);
-			End(front, back);
+				var log = new List<string>();
+				InteractiveObject front = Watched(log, "front", layer, 0f), back = Watched(log, "back", layer, 0f, 10f);
+				// Passed on once: a re-cast that met the front again would press it twice.
+				int passes = 0;
+				front.OnDown += (s, e) => { if (passes++ == 0) InteractionManager.Instance.ContinueCast(); };
+				Tap(0f);
+				Assert.Equal(new[] { "front focus", "front down", "front blur", "back focus", "back down",
+					"front up", "front pressed", "back blur", "front focus", "back outside" }, log);
+				End(front, back);
+			}
 		}
 	}
 }

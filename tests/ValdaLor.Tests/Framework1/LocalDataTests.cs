@@ -24,6 +24,10 @@ namespace ValdaLor.Tests
 			Assert.Equal(data, loaded.Data);
 			Assert.Equal(LocalDataResultCodeEnum.DELETE_OK, LocalDataUtil.Delete(path).ResultCode);
 			Assert.Equal(LocalDataResultCodeEnum.FILE_NOT_FOUND_ERROR, LocalDataUtil.Load(path, "secret").ResultCode);
+			// A path shorter than the IV's eight bytes works too.
+			Assert.Equal(LocalDataResultCodeEnum.SAVE_OK, LocalDataUtil.Save("fw1.dat", data, "secret").ResultCode);
+			Assert.Equal(data, LocalDataUtil.Load("fw1.dat", "secret").Data);
+			LocalDataUtil.Delete("fw1.dat");
 			Host.PersistentDataPath = was;
 		}
 

@@ -105,10 +105,11 @@ namespace ValdaLor.Tests
 				Fw1Service service = new Fw1Service(server.Url + "ok");
 				service.AddParam("a", "1");
 				service.AddParam("b", "2");
+				service.AddParam("c", "x y&z=1#");
 				Func<string> outcome = Call(service);
 				Until(() => outcome() != null);
 				Assert.Equal("success", outcome());
-				Assert.Equal(new[] { "GET /ok?a=1&b=2||" }, server.Requests);
+				Assert.Equal(new[] { "GET /ok?a=1&b=2&c=x%20y%26z%3D1%23||" }, server.Requests);
 			}
 		}
 

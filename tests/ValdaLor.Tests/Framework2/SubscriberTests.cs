@@ -46,6 +46,14 @@ namespace ValdaLor.Tests
 			Subscriber.Instance.Issue("fw2.dup");
 			Assert.Equal(1, late);
 			Subscriber.Instance.Unsubscribe("fw2.dup", lateOne);
+			// A callback that unsubscribes itself skips none after it.
+			System.Action once = null;
+			once = () => Subscriber.Instance.Unsubscribe("fw2.dup", once);
+			Subscriber.Instance.Subscribe("fw2.dup", once);
+			Subscriber.Instance.Subscribe("fw2.dup", count);
+			Subscriber.Instance.Issue("fw2.dup");
+			Assert.Equal(4, n);
+			Subscriber.Instance.Unsubscribe("fw2.dup", count);
 		}
 	}
 }

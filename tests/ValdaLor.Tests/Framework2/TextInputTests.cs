@@ -93,6 +93,9 @@ namespace ValdaLor.Tests
 		public void InteractBeforeStartAndTheClearButton()
 		{
 			KTextInput input = Build(out KSimpleButton clear);
+			// Set up by its screen before its Start.
+			input.AllowedCharacters = "a-z";
+			input.IsEnabled = true;
 			input.Interact();
 			Fw2.Frames(1);
 			Assert.True(input.IsInFocus && input.Cursor.activeSelf && clear.gameObject.activeSelf);

@@ -196,9 +196,10 @@ namespace Altetia.Data.Util
 
         protected override void DisposeManaged()
         {
+            // The working dictionary is the one handed out by SerializeToDictionary or given to
+            // DeserializeFromDictionary, so it is let go and not cleared.
             if (m_SerializeHelper != null)
             {
-                m_SerializeHelper.Clear();
                 m_SerializeHelper = null;
             }
 

@@ -84,7 +84,8 @@ namespace Altetia.LocalData.Util
 				Blowfish b = new Blowfish (Encoding.UTF8.GetBytes (_encryptionPassword));
 				byte[] filenameBytes=Encoding.UTF8.GetBytes(_filePath);
 				int n;
-				int nStringBytes=8;
+				// A path shorter than eight bytes fills the rest of the IV with zeros.
+				int nStringBytes=Math.Min(8, filenameBytes.Length);
 				byte[] IV=new byte[8];
 				for (n=0;n<nStringBytes;n++)
 				{
@@ -111,7 +112,8 @@ namespace Altetia.LocalData.Util
 				Blowfish b = new Blowfish(Encoding.UTF8.GetBytes (_encryptionPassword));
 				byte[] filenameBytes=Encoding.UTF8.GetBytes(_filePath);
 				int n;
-				int nStringBytes=8;
+				// A path shorter than eight bytes fills the rest of the IV with zeros.
+				int nStringBytes=Math.Min(8, filenameBytes.Length);
 				byte[] IV=new byte[8];
 				for (n=0;n<nStringBytes;n++)
 				{

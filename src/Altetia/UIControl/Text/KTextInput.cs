@@ -40,7 +40,7 @@ namespace Altetia.UIControl.Text
 		bool m_bForceLowerCase;
 		bool m_bForceUpperCase;
 
-		string m_InputText;
+		string m_InputText = string.Empty;
 
 		bool m_IsSelected;
 		TouchScreenKeyboard m_TouchKeyboard;
@@ -155,9 +155,10 @@ namespace Altetia.UIControl.Text
 		{
 			base.Start();
 
-			// m_InputText starts as null. This assignment makes it non-null, and ValidateInputText
-			// and RefreshState both read its Length.
-			InputText = string.Empty;
+			// m_InputText starts empty, so a setting made before Start can validate it; Start
+			// empties it again and validates it with the settings made so far.
+			m_InputText = string.Empty;
+			ValidateInputText();
 
 			m_IsInitialized = true;
 
