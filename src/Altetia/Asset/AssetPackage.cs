@@ -188,7 +188,8 @@ namespace Altetia.Asset
 			
 			Log.VTrace("Live Requests for Package: "+this.m_AssetLibraryVO.Key + " - " + this.m_DataVO.SizeKey+" have been decremented to "+this.m_LiveRequests, LOG_CHANNEL);
 			
-			// The m_IsExpiring check stops the expiry handler from being subscribed twice.
+			// The m_IsExpiring check, and the removal before the add, stop the expiry handler from
+			// being subscribed twice, even when a Load and Unload come before its next update.
 			if (!this.m_IsExpiring && this.m_LiveRequests == 0) // No more requests.. proceed to unloading
 			{
 				// An external package with no bundle yet, still downloading or failed, is not
@@ -199,6 +200,7 @@ namespace Altetia.Asset
 					// expiry.
 					this.m_ExpireTimeStamp = Time.realtimeSinceStartup;
 					this.m_IsExpiring = true;
+					UpdateUtil.OnUpdate -= this.HandleCheckExpiryOnUpdate;
 					UpdateUtil.OnUpdate += this.HandleCheckExpiryOnUpdate;
 				}
 				

@@ -63,6 +63,13 @@ namespace Altetia.Audio
 
         protected override void DisposeManaged()
         {
+            // The looping track and its fade stop with the player.
+            if (m_ActiveTrack != null)
+            {
+                HOTween.Kill(m_ActiveTrack);
+                m_ActiveTrack.Stop();
+            }
+
             base.DisposeManaged();
         }
     }

@@ -340,13 +340,13 @@ namespace Altetia.Interaction
             #region IComparable<CameraWrapper> implementation
             public int CompareTo(CameraWrapper other)
             {
-                // This never returns 0, and it returns -1 for equal depths, so the sort order
-                // among cameras with equal depth is not defined.
+                // Equal depths give 0; the sort order among cameras with equal depth is not
+                // defined.
                 if(other.Cam.depth>Cam.depth)
                 {
                     return 1;
                 }
-                return -1;
+                return other.Cam.depth<Cam.depth ? -1 : 0;
             }
             #endregion
         }

@@ -203,7 +203,8 @@ namespace Altetia.Net
                     
                     Log.VTrace("Actually Calling " + internalUrl + " with GET", -95);
                     
-                    m_Request = new WWW(internalUrl);
+                    // No post data makes this a GET that carries the headers.
+                    m_Request = new WWW(internalUrl, null, m_Headers);
                 }
                 else if (Method == WebMethod.POST)
                 {

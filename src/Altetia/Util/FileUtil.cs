@@ -26,7 +26,11 @@ namespace Altetia.Util
 			path = ConvertToCrossPlatformPath(path);
 			if(!File.Exists(path))
 			{
-				CreateDirectoryIfNotExist(Path.GetDirectoryName(path));
+				// A plain file name has no directory part to create.
+				if(Path.GetDirectoryName(path) != string.Empty)
+				{
+					CreateDirectoryIfNotExist(Path.GetDirectoryName(path));
+				}
 
 				FileStream fileStream = File.Create(path);
 				// File.Create returns an open stream. Closing it releases the handle on the new

@@ -90,8 +90,13 @@ namespace Altetia.Data.Util
         public void DeserializeFromJSONString(string _data)
         {
             // The JSON top level must be an object; an array or a plain value makes this cast
-            // throw.
+            // throw, and text that does not parse is reported as invalid.
             Dictionary<string, object> dict = (Dictionary<string, object>) Json.Deserialize(_data);
+
+            if (dict == null)
+            {
+                throw new ArgumentException("Invalid JSON: " + _data);
+            }
 
             DeserializeFromDictionary(dict);
         }

@@ -347,8 +347,8 @@ namespace Altetia.UIControl.Text
 			string strLatestInput = m_InputText;
 			bool bHasTextChanged = false;
 
-			// This is true on every frame the keyboard is active, so OnChange fires each frame
-			// even when the text is unchanged.
+			// This is true on every frame the keyboard is active; OnChange fires only on the
+			// frames where the keyboard's text changes InputText.
 			if(m_TouchKeyboard != null && !m_TouchKeyboard.done && m_TouchKeyboard.active)
 			{
 				strLatestInput = m_TouchKeyboard.text;
@@ -357,9 +357,13 @@ namespace Altetia.UIControl.Text
 
 			if(bHasTextChanged)
 			{
+				string strPreviousInput = m_InputText;
 				InputText = strLatestInput;
 
-				EventUtil.NotifyEvent<TextInputEventArgs>(OnChange, this, new TextInputEventArgs());
+				if(m_InputText != strPreviousInput)
+				{
+					EventUtil.NotifyEvent<TextInputEventArgs>(OnChange, this, new TextInputEventArgs());
+				}
 			}
 
 			// After Done, OnEnterPressed fires and the focus object is cleared.
