@@ -195,15 +195,16 @@ namespace Altetia.Net
                     {
                         foreach (KeyValuePair<string, string> entry in m_Params)
                         {                        
-                            // Keys and values are inserted without URL encoding.
-                            internalUrl = internalUrl + entry.Key + "=" + entry.Value.ToString() + "&";
+                            // Keys and values are URL encoded, so a space, '&', '=' or '#' stays in its value.
+                            internalUrl = internalUrl + Uri.EscapeDataString(entry.Key) + "=" + Uri.EscapeDataString(entry.Value) + "&";
                         }
                     }
                     internalUrl = internalUrl.Substring(0, internalUrl.Length - 1);
                     
                     Log.VTrace("Actually Calling " + internalUrl + " with GET", -95);
                     
-                    m_Request = new WWW(internalUrl);
+                    // No post data makes this a GET that carries the headers.
+                    m_Request = new WWW(internalUrl, null, m_Headers);
                 }
                 else if (Method == WebMethod.POST)
                 {

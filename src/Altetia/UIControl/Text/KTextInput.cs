@@ -40,7 +40,7 @@ namespace Altetia.UIControl.Text
 		bool m_bForceLowerCase;
 		bool m_bForceUpperCase;
 
-		string m_InputText;
+		string m_InputText = string.Empty;
 
 		bool m_IsSelected;
 		TouchScreenKeyboard m_TouchKeyboard;
@@ -155,9 +155,10 @@ namespace Altetia.UIControl.Text
 		{
 			base.Start();
 
-			// m_InputText starts as null. This assignment makes it non-null, and ValidateInputText
-			// and RefreshState both read its Length.
-			InputText = string.Empty;
+			// m_InputText starts empty, so a setting made before Start can validate it; Start
+			// empties it again and validates it with the settings made so far.
+			m_InputText = string.Empty;
+			ValidateInputText();
 
 			m_IsInitialized = true;
 
@@ -346,8 +347,8 @@ namespace Altetia.UIControl.Text
 			string strLatestInput = m_InputText;
 			bool bHasTextChanged = false;
 
-			// This is true on every frame the keyboard is active, so OnChange fires each frame
-			// even when the text is unchanged.
+			// This is true on every frame the keyboard is active; OnChange fires only on the
+			// frames where the keyboard's text changes InputText.
 			if(m_TouchKeyboard != null && !m_TouchKeyboard.done && m_TouchKeyboard.active)
 			{
 				strLatestInput = m_TouchKeyboard.text;
@@ -356,9 +357,13 @@ namespace Altetia.UIControl.Text
 
 			if(bHasTextChanged)
 			{
+				string strPreviousInput = m_InputText;
 				InputText = strLatestInput;
 
-				EventUtil.NotifyEvent<TextInputEventArgs>(OnChange, this, new TextInputEventArgs());
+				if(m_InputText != strPreviousInput)
+				{
+					EventUtil.NotifyEvent<TextInputEventArgs>(OnChange, this, new TextInputEventArgs());
+				}
 			}
 
 			// After Done, OnEnterPressed fires and the focus object is cleared.
