@@ -506,14 +506,13 @@ namespace Altetia.Asset
 			{
 				AssetVO vo = _assets[i];
 				Asset asset;
-				// Only the entries this package added go: a key it skipped under IGNORE, or that a
-				// later OVERWRITE took, belongs to another package (or to none, once that one is
-				// unloaded) and stays as it is.
-				if(!m_GlobalAssetsLookup.TryGetValue(vo.Key, out asset) || asset.DataVO != vo)
+				// Only the entries this package added leave the lookup: a key it skipped under IGNORE,
+				// or that a later OVERWRITE took, belongs to another package (or to none, once that
+				// one is unloaded) and stays as it is.
+				if(m_GlobalAssetsLookup.TryGetValue(vo.Key, out asset) && asset.DataVO == vo)
 				{
-					continue;
+					m_GlobalAssetsLookup.Remove(vo.Key);
 				}
-				m_GlobalAssetsLookup.Remove(vo.Key);
 				vo.Dispose();
 			}
 		}
