@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using Altetia.Data.VO;
 using Altetia.Asset;
 using Altetia.Enum;
@@ -104,16 +103,15 @@ namespace ValdaLor.Tests
 			vo.Sizes["SizeCommon"].IsInternal = false;
 			AssetLibraryLoader failed = am.LoadLibrary(vo.Key);
 			AssetPackage package = failed.AssetLibraries[0].AssetPackages[0];
-			Action<Func<bool>> until = done => { for (int i = 0; i < 300 && !done(); i++) { Fw1.Step(1, 0.001f); Thread.Sleep(10); } };
 			// No host is set, so the download fails.
-			until(() => package.State != LoadableStateEnum.LOADING);
+			Fw1.Until(() => package.State != LoadableStateEnum.LOADING, 0.001f);
 			Assert.Equal(LoadableStateEnum.UNLOADED, package.State);
 			failed.Unload();
 			string bundle = Path.Combine(PlayerRun.NewDataFolder(), "bundle");
 			File.WriteAllText(bundle, "b");
 			Fw2.Set(package, "m_URL", new Uri(bundle).AbsoluteUri);
 			am.LoadLibrary(vo.Key).Unload();
-			until(() => package.BytesLoaded == package.BytesTotal);
+			Fw1.Until(() => package.BytesLoaded == package.BytesTotal, 0.001f);
 			// Asked again before it expires, it is loaded.
 			bool done = false;
 			am.LoadLibrary(vo.Key).OnComplete += (s, e) => done = true;

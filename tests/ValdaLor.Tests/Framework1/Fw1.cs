@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Altetia.Asset;
 using Altetia.Data.VO;
 using Altetia.Util;
 using UnityEngine;
+using Xunit;
 
 namespace ValdaLor.Tests
 {
@@ -27,6 +30,17 @@ namespace ValdaLor.Tests
 				UpdateUtil.Update();
 				UpdateUtil.LateUpdate();
 			}
+		}
+
+		// Frames, each a short real wait, until a download or a request is done.
+		public static void Until(Func<bool> done, float dt = 0.01f)
+		{
+			for (int i = 0; i < 500 && !done(); i++)
+			{
+				Step(1, dt);
+				Thread.Sleep(10);
+			}
+			Assert.True(done());
 		}
 
 		public static void Catalogues()

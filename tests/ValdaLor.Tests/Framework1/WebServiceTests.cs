@@ -78,15 +78,6 @@ namespace ValdaLor.Tests
 			}
 		}
 
-		static void Until(Func<bool> done)
-		{
-			for (int i = 0; i < 500 && !done(); i++)
-			{
-				Fw1.Step(1, 0.01f);
-				Thread.Sleep(10);
-			}
-			Assert.True(done());
-		}
 
 		static Func<string> Call(WebService s)
 		{
@@ -107,7 +98,7 @@ namespace ValdaLor.Tests
 				service.AddParam("b", "2");
 				service.AddParam("c", "x y&z=1#");
 				Func<string> outcome = Call(service);
-				Until(() => outcome() != null);
+				Fw1.Until(() => outcome() != null);
 				Assert.Equal("success", outcome());
 				Assert.Equal(new[] { "GET /ok?a=1&b=2&c=x%20y%26z%3D1%23||" }, server.Requests);
 			}
@@ -122,7 +113,7 @@ namespace ValdaLor.Tests
 				post.AddHeaderParam("X-Fw1", "h");
 				Fw1Service get = new Fw1Service(server.Url + "ok") { UseCacheBusting = true };
 				Func<string> postOutcome = Call(post), getOutcome = Call(get);
-				Until(() => postOutcome() == "success" && getOutcome() == "success");
+				Fw1.Until(() => postOutcome() == "success" && getOutcome() == "success");
 				string[] seen = server.Requests.OrderBy(r => r).ToArray();
 				Assert.Matches(@"^GET /ok\?cb=(\d+)\|\|$", seen[0]);
 				Assert.Matches(@"^POST /ok\?x=1&cb=(\d+)\|h\|k=v$", seen[1]);
@@ -139,12 +130,12 @@ namespace ValdaLor.Tests
 				Fw1Service error = new Fw1Service(server.Url + "fail");
 				Fw1Service bad = new Fw1Service(server.Url + "bad") { MaxAttempts = 2 };
 				Func<string> slowOutcome = Call(slow), errorOutcome = Call(error), badOutcome = Call(bad);
-				Until(() => slowOutcome() != null && errorOutcome() != null && badOutcome() != null);
+				Fw1.Until(() => slowOutcome() != null && errorOutcome() != null && badOutcome() != null);
 				Assert.Equal(new[] { "failure", "failure", "failure" }, new[] { slowOutcome(), errorOutcome(), badOutcome() });
 				Assert.Equal("Service has timed out. Attempt 2/2", slow.ErrorReason);
 				Assert.StartsWith("500 ", error.ErrorReason);
 				Assert.EndsWith(" Attempt 3/3", error.ErrorReason);
-				Until(() => server.Count("/slow") == 2);
+				Fw1.Until(() => server.Count("/slow") == 2);
 				Assert.Equal(new[] { 3, 2 }, new[] { server.Count("/fail"), server.Count("/bad") });
 			}
 		}
@@ -158,7 +149,7 @@ namespace ValdaLor.Tests
 				Fw1Service no = new Fw1Service(server.Url + "ok") { ResponseOverrideBehaviour = WebService.OverrideBehaviour.FORCE_FAILURE };
 				Func<string> yesOutcome = Call(yes), noOutcome = Call(no);
 				Assert.Null(yesOutcome() ?? noOutcome());
-				Until(() => yesOutcome() != null && noOutcome() != null);
+				Fw1.Until(() => yesOutcome() != null && noOutcome() != null);
 				Assert.Equal(new[] { "success", "failure" }, new[] { yesOutcome(), noOutcome() });
 				Assert.Empty(server.Requests);
 			}
@@ -176,11 +167,11 @@ namespace ValdaLor.Tests
 					manager.CallService(new Fw1Service(server.Url + (name == "slow" ? "slow" : "ok?" + name)),
 						s => order.Add(name), s => order.Add(name + " failed"), null, name == "urgent");
 				}
-				Until(() => order.Count == 1);
+				Fw1.Until(() => order.Count == 1);
 				Assert.Equal(new[] { "urgent" }, order);
 				Assert.Equal(0, server.Requests.Count(r => r.Contains("next")));
 				server.Release.Set();
-				Until(() => order.Count == 3);
+				Fw1.Until(() => order.Count == 3);
 				Assert.Equal(new[] { "urgent", "slow", "next" }, order);
 			}
 		}
