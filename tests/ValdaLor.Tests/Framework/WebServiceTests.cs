@@ -16,12 +16,12 @@ namespace ValdaLor.Tests
 	public class WebServiceTests
 	{
 		// A service as callers write them: the body, and a response that must read "ok".
-		class Fw1Service : WebService
+		class TestService : WebService
 		{
 			public byte[] Body;
 			public string Response;
 
-			public Fw1Service(string url) { Url = url; }
+			public TestService(string url) { Url = url; }
 			protected override byte[] GetParamsBytes() { return Body; }
 			protected override bool ValidateResponseData()
 			{
@@ -62,7 +62,7 @@ namespace ValdaLor.Tests
 			void Answer(HttpListenerContext c)
 			{
 				string path = c.Request.Url.AbsolutePath;
-				Requests.Enqueue(c.Request.HttpMethod + " " + c.Request.RawUrl + "|" + c.Request.Headers["X-Fw1"] + "|" + new StreamReader(c.Request.InputStream).ReadToEnd());
+				Requests.Enqueue(c.Request.HttpMethod + " " + c.Request.RawUrl + "|" + c.Request.Headers["X-Test"] + "|" + new StreamReader(c.Request.InputStream).ReadToEnd());
 				if (path == "/slow") Release.Wait(10000);
 				c.Response.StatusCode = path == "/fail" ? 500 : 200;
 				byte[] body = Encoding.UTF8.GetBytes(path == "/bad" ? "bad" : "ok");
@@ -93,12 +93,12 @@ namespace ValdaLor.Tests
 		{
 			using (Server server = new Server())
 			{
-				Fw1Service service = new Fw1Service(server.Url + "ok");
+				TestService service = new TestService(server.Url + "ok");
 				service.AddParam("a", "1");
 				service.AddParam("b", "2");
 				service.AddParam("c", "x y&z=1#");
 				Func<string> outcome = Call(service);
-				Fw1.Until(() => outcome() != null);
+				FrameworkRig.Until(() => outcome() != null);
 				Assert.Equal("success", outcome());
 				Assert.Equal(new[] { "GET /ok?a=1&b=2&c=x%20y%26z%3D1%23||" }, server.Requests);
 			}
@@ -109,11 +109,11 @@ namespace ValdaLor.Tests
 		{
 			using (Server server = new Server())
 			{
-				Fw1Service post = new Fw1Service(server.Url + "ok?x=1") { Method = WebService.WebMethod.POST, UseCacheBusting = true, Body = Encoding.UTF8.GetBytes("k=v") };
-				post.AddHeaderParam("X-Fw1", "h");
-				Fw1Service get = new Fw1Service(server.Url + "ok") { UseCacheBusting = true };
+				TestService post = new TestService(server.Url + "ok?x=1") { Method = WebService.WebMethod.POST, UseCacheBusting = true, Body = Encoding.UTF8.GetBytes("k=v") };
+				post.AddHeaderParam("X-Test", "h");
+				TestService get = new TestService(server.Url + "ok") { UseCacheBusting = true };
 				Func<string> postOutcome = Call(post), getOutcome = Call(get);
-				Fw1.Until(() => postOutcome() == "success" && getOutcome() == "success");
+				FrameworkRig.Until(() => postOutcome() == "success" && getOutcome() == "success");
 				string[] seen = server.Requests.OrderBy(r => r).ToArray();
 				Assert.Matches(@"^GET /ok\?cb=(\d+)\|\|$", seen[0]);
 				Assert.Matches(@"^POST /ok\?x=1&cb=(\d+)\|h\|k=v$", seen[1]);
@@ -126,16 +126,16 @@ namespace ValdaLor.Tests
 		{
 			using (Server server = new Server())
 			{
-				Fw1Service slow = new Fw1Service(server.Url + "slow") { TimeoutThreshold = 0.3f, MaxAttempts = 2 };
-				Fw1Service error = new Fw1Service(server.Url + "fail");
-				Fw1Service bad = new Fw1Service(server.Url + "bad") { MaxAttempts = 2 };
+				TestService slow = new TestService(server.Url + "slow") { TimeoutThreshold = 0.3f, MaxAttempts = 2 };
+				TestService error = new TestService(server.Url + "fail");
+				TestService bad = new TestService(server.Url + "bad") { MaxAttempts = 2 };
 				Func<string> slowOutcome = Call(slow), errorOutcome = Call(error), badOutcome = Call(bad);
-				Fw1.Until(() => slowOutcome() != null && errorOutcome() != null && badOutcome() != null);
+				FrameworkRig.Until(() => slowOutcome() != null && errorOutcome() != null && badOutcome() != null);
 				Assert.Equal(new[] { "failure", "failure", "failure" }, new[] { slowOutcome(), errorOutcome(), badOutcome() });
 				Assert.Equal("Service has timed out. Attempt 2/2", slow.ErrorReason);
 				Assert.StartsWith("500 ", error.ErrorReason);
 				Assert.EndsWith(" Attempt 3/3", error.ErrorReason);
-				Fw1.Until(() => server.Count("/slow") == 2);
+				FrameworkRig.Until(() => server.Count("/slow") == 2);
 				Assert.Equal(new[] { 3, 2 }, new[] { server.Count("/fail"), server.Count("/bad") });
 			}
 		}
@@ -145,11 +145,11 @@ namespace ValdaLor.Tests
 		{
 			using (Server server = new Server())
 			{
-				Fw1Service yes = new Fw1Service(server.Url + "ok") { ResponseOverrideBehaviour = WebService.OverrideBehaviour.FORCE_SUCCESS };
-				Fw1Service no = new Fw1Service(server.Url + "ok") { ResponseOverrideBehaviour = WebService.OverrideBehaviour.FORCE_FAILURE };
+				TestService yes = new TestService(server.Url + "ok") { ResponseOverrideBehaviour = WebService.OverrideBehaviour.FORCE_SUCCESS };
+				TestService no = new TestService(server.Url + "ok") { ResponseOverrideBehaviour = WebService.OverrideBehaviour.FORCE_FAILURE };
 				Func<string> yesOutcome = Call(yes), noOutcome = Call(no);
 				Assert.Null(yesOutcome() ?? noOutcome());
-				Fw1.Until(() => yesOutcome() != null && noOutcome() != null);
+				FrameworkRig.Until(() => yesOutcome() != null && noOutcome() != null);
 				Assert.Equal(new[] { "success", "failure" }, new[] { yesOutcome(), noOutcome() });
 				Assert.Empty(server.Requests);
 			}
@@ -164,14 +164,14 @@ namespace ValdaLor.Tests
 				var order = new List<string>();
 				foreach (string name in new[] { "slow", "next", "urgent" })
 				{
-					manager.CallService(new Fw1Service(server.Url + (name == "slow" ? "slow" : "ok?" + name)),
+					manager.CallService(new TestService(server.Url + (name == "slow" ? "slow" : "ok?" + name)),
 						s => order.Add(name), s => order.Add(name + " failed"), null, name == "urgent");
 				}
-				Fw1.Until(() => order.Count == 1);
+				FrameworkRig.Until(() => order.Count == 1);
 				Assert.Equal(new[] { "urgent" }, order);
 				Assert.Equal(0, server.Requests.Count(r => r.Contains("next")));
 				server.Release.Set();
-				Fw1.Until(() => order.Count == 3);
+				FrameworkRig.Until(() => order.Count == 3);
 				Assert.Equal(new[] { "urgent", "slow", "next" }, order);
 			}
 		}

@@ -11,22 +11,22 @@ namespace ValdaLor.Tests
 		// As EnterCodeModal's codeInput (room for 38 characters of the stand-in's font), plus a clear button on the right.
 		static KTextInput Build(out KSimpleButton clear)
 		{
-			GameObject root = new GameObject("FW2TextInput");
+			GameObject root = new GameObject("TestTextInput");
 			root.SetActive(false);
-			root.layer = Fw2.Layer;
+			root.layer = SceneRig.Layer;
 			root.AddComponent<BoxCollider2D>().size = new Vector2(380f, 80f);
 			KTextInput input = root.AddComponent<KTextInput>();
-			input.NormalState = Fw2.Child(root, "NormalState");
-			input.SelectedState = Fw2.Child(root, "SelectedState");
-			input.DisabledState = Fw2.Child(root, "DisabledState");
-			input.InputTextField = Fw2.Child(root, "InputTextField", -190f).AddComponent<tk2dTextMesh>();
-			input.PromptTextField = Fw2.Child(root, "PromptTextField", -190f).AddComponent<tk2dTextMesh>();
+			input.NormalState = SceneRig.Child(root, "NormalState");
+			input.SelectedState = SceneRig.Child(root, "SelectedState");
+			input.DisabledState = SceneRig.Child(root, "DisabledState");
+			input.InputTextField = SceneRig.Child(root, "InputTextField", -190f).AddComponent<tk2dTextMesh>();
+			input.PromptTextField = SceneRig.Child(root, "PromptTextField", -190f).AddComponent<tk2dTextMesh>();
 			input.PromptTextField.text = "ENTER CODE";
-			input.Cursor = Fw2.Child(root, "Cursor", -190f);
+			input.Cursor = SceneRig.Child(root, "Cursor", -190f);
 			input.CursorOffset = 4f;
-			input.InputEndBounds = Fw2.Child(root, "InputEndBounds", 190f).transform;
-			GameObject clearGo = Fw2.Child(root, "ClearBtn", 240f, 0f, -1f);
-			clearGo.layer = Fw2.Layer;
+			input.InputEndBounds = SceneRig.Child(root, "InputEndBounds", 190f).transform;
+			GameObject clearGo = SceneRig.Child(root, "ClearBtn", 240f, 0f, -1f);
+			clearGo.layer = SceneRig.Layer;
 			clearGo.AddComponent<BoxCollider2D>().size = new Vector2(60f, 60f);
 			clear = input.ClearBtn = clearGo.AddComponent<KSimpleButton>();
 			root.SetActive(true);
@@ -36,26 +36,26 @@ namespace ValdaLor.Tests
 		static void Kill(KTextInput input)
 		{
 			InteractionManager.Instance.FocusObject = null;
-			Fw2.Kill(input.gameObject);
+			SceneRig.Kill(input.gameObject);
 		}
 
 		[Fact]
 		public void TapTypeAndEnter()
 		{
 			KTextInput input = Build(out _);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			string entered = null;
 			input.OnEnterPressed += (s, e) => entered = input.InputText;
-			Fw2.Tap(0f, 0f);
+			SceneRig.Tap(0f, 0f);
 			Assert.True(input.IsInFocus && input.SelectedState.activeSelf && input.Cursor.activeSelf);
 			Host.TypeText("abc");
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.Equal("abc", input.InputText);
 			Assert.Equal("abc", input.InputTextField.text);
 			Assert.False(input.PromptTextField.gameObject.activeSelf);
 			Assert.Equal(-190f + 30f + 4f, input.Cursor.transform.localPosition.x, 3);
 			Host.SubmitText();
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.Equal("abc", entered);
 			Assert.False(input.IsInFocus || input.Cursor.activeSelf);
 			Assert.True(input.NormalState.activeSelf && !input.SelectedState.activeSelf);
@@ -66,7 +66,7 @@ namespace ValdaLor.Tests
 		public void ValidationFiltersCasesMasksAndKeepsTheEndInView()
 		{
 			KTextInput input = Build(out _);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.True(input.PromptTextField.gameObject.activeSelf);
 			input.AllowedCharacters = "a-z0-9";
 			input.ForceUpperCase = true;
@@ -97,21 +97,21 @@ namespace ValdaLor.Tests
 			input.AllowedCharacters = "a-z";
 			input.IsEnabled = true;
 			input.Interact();
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.True(input.IsInFocus && input.Cursor.activeSelf && clear.gameObject.activeSelf);
 			Host.TypeText("xyz");
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.Equal("xyz", input.InputText);
-			Fw2.Tap(240f, 0f);
+			SceneRig.Tap(240f, 0f);
 			Assert.Equal(string.Empty, input.InputText);
 			Assert.True(input.IsInFocus && input.Cursor.activeSelf);
 			Host.TypeText("q");
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.Equal("q", input.InputText);
 			InteractionManager.Instance.FocusObject = null;
 			Assert.False(input.Cursor.activeSelf || clear.gameObject.activeSelf);
 			Host.TypeText("r");
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.Equal("q", input.InputText);
 			Kill(input);
 		}

@@ -10,16 +10,16 @@ using UnityEngine;
 
 namespace ValdaLor.Tests
 {
-	/// <summary>Shared bits of the Framework2 tests.</summary>
-	static class Fw2
+	/// <summary>Objects, touches and a library of their own for the framework tests.</summary>
+	static class SceneRig
 	{
-		public static readonly int Layer = LayerMask.NameToLayer("FW2Input");
+		public static readonly int Layer = LayerMask.NameToLayer("TestInput");
 		static Camera s_Cam;
 		static bool s_Loaded;
 
 		public static void Frames(int n, float dt = 0.1f)
 		{
-			Fw1.Step(n, dt);
+			FrameworkRig.Step(n, dt);
 		}
 
 		public static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, float z = 0f)
@@ -52,7 +52,7 @@ namespace ValdaLor.Tests
 		{
 			if (s_Cam == null)
 			{
-				GameObject go = new GameObject("[FW2 Camera]");
+				GameObject go = new GameObject("[Test Camera]");
 				go.transform.position = new Vector3(0f, 0f, -100f);
 				s_Cam = go.AddComponent<Camera>();
 				s_Cam.orthographic = true;
@@ -71,18 +71,18 @@ namespace ValdaLor.Tests
 			Host.SetTouches();
 		}
 
-		// Library FW2Lib: FW2Sheet (a sprite collection prefab written beside the program) and FW2Track (no file: no clip).
+		// Library TestLib: TestSheet (a sprite collection prefab written beside the program) and TestTrack (no file: no clip).
 		public static void LoadLibrary()
 		{
 			if (s_Loaded) return;
 			s_Loaded = true;
-			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "InternalLibrariesSource", "FW2Lib", "SizeCommon");
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "InternalLibrariesSource", "TestLib", "SizeCommon");
 			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, "FW2Sheet.prefab"), "{\"name\":\"FW2Sheet\",\"components\":[\"tk2dSpriteCollectionData\"]}");
+			File.WriteAllText(Path.Combine(dir, "TestSheet.prefab"), "{\"name\":\"TestSheet\",\"components\":[\"tk2dSpriteCollectionData\"]}");
 			if (AssetManager.Instance.SizeFallback == null) AssetManager.Instance.SizeFallback = new[] { "SizeCommon" };
-			List<AssetVO> manifest = new List<AssetVO> { new AssetVO { Key = "FW2Sheet", Path = "FW2Sheet" }, new AssetVO { Key = "FW2Track", Path = "FW2Track" } };
+			List<AssetVO> manifest = new List<AssetVO> { new AssetVO { Key = "TestSheet", Path = "TestSheet" }, new AssetVO { Key = "TestTrack", Path = "TestTrack" } };
 			AssetPackageVO package = new AssetPackageVO { IsInternal = true, SizeKey = "SizeCommon", BytesTotal = 1, Manifest = manifest };
-			AssetManager.Instance.LoadLibrary(new AssetLibraryVO { Key = "FW2Lib", Sizes = new Dictionary<string, AssetPackageVO> { { "SizeCommon", package } } });
+			AssetManager.Instance.LoadLibrary(new AssetLibraryVO { Key = "TestLib", Sizes = new Dictionary<string, AssetPackageVO> { { "SizeCommon", package } } });
 			Frames(3);
 		}
 	}

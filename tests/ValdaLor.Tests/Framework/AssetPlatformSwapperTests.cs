@@ -10,7 +10,7 @@ namespace ValdaLor.Tests
 		// A sprite placed in a scene with a local copy of the collection; the swapper runs on activation.
 		static T Sprite<T>(tk2dSpriteCollectionData collection, Vector2 dimensions) where T : tk2dBaseSprite
 		{
-			GameObject go = new GameObject("FW2Sprite");
+			GameObject go = new GameObject("TestSprite");
 			go.SetActive(false);
 			T sprite = go.AddComponent<T>();
 			sprite.SetSprite(collection, "btnPlay");
@@ -23,14 +23,14 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void SpritesTakeTheManagedCollectionAtTheAssetSize()
 		{
-			Fw2.LoadLibrary();
+			SceneRig.LoadLibrary();
 			float multiplier = AssetUtil.ASSET_MULTIPLIER;
 			AssetUtil.ASSET_MULTIPLIER = 2f;
-			GameObject local = new GameObject("FW2Sheet2X(Clone)");
+			GameObject local = new GameObject("TestSheet2X(Clone)");
 			tk2dSpriteCollectionData localSheet = local.AddComponent<tk2dSpriteCollectionData>();
 			tk2dSlicedSprite sliced = Sprite<tk2dSlicedSprite>(localSheet, new Vector2(100f, 40f));
 			tk2dSprite plain = Sprite<tk2dSprite>(localSheet, Vector2.zero);
-			tk2dSpriteCollectionData shared = AssetManager.Instance.GetManagedAssetComponent<tk2dSpriteCollectionData>("FW2Sheet");
+			tk2dSpriteCollectionData shared = AssetManager.Instance.GetManagedAssetComponent<tk2dSpriteCollectionData>("TestSheet");
 			Assert.Same(shared, sliced.Collection);
 			Assert.Same(shared, plain.Collection);
 			Assert.Equal("btnPlay", sliced.CurrentSprite.name);
@@ -39,7 +39,7 @@ namespace ValdaLor.Tests
 			sliced.GetComponent<AssetPlatformSwapper>().SwapAsset();
 			Assert.Equal(new Vector2(200f, 80f), sliced.dimensions);
 			AssetUtil.ASSET_MULTIPLIER = multiplier;
-			Fw2.Kill(local, sliced.gameObject, plain.gameObject);
+			SceneRig.Kill(local, sliced.gameObject, plain.gameObject);
 		}
 	}
 }

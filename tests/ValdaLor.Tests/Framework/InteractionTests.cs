@@ -8,7 +8,7 @@ namespace ValdaLor.Tests
 {
 	public class InteractionTests
 	{
-		static readonly int Top = LayerMask.NameToLayer("Fw1Top"), Low = LayerMask.NameToLayer("Fw1Low");
+		static readonly int Top = LayerMask.NameToLayer("TestTop"), Low = LayerMask.NameToLayer("TestLow");
 		static Camera s_Top, s_Low;
 
 		// The manager keeps its cameras for good, so these two are made once, above any other test's.
@@ -22,7 +22,7 @@ namespace ValdaLor.Tests
 
 		static Camera NewCamera(float depth, int layer, CastType type)
 		{
-			Camera cam = new GameObject("fw1 camera").AddComponent<Camera>();
+			Camera cam = new GameObject("test camera").AddComponent<Camera>();
 			cam.orthographic = true;
 			cam.orthographicSize = 300f;
 			cam.depth = depth;
@@ -52,7 +52,7 @@ namespace ValdaLor.Tests
 		static void Touch(TouchPhase phase, float x)
 		{
 			Host.SetTouches(new Touch { position = new Vector2(400f + x, 300f), phase = phase, tapCount = 1 });
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 
 		static void Tap(float x)
@@ -66,7 +66,7 @@ namespace ValdaLor.Tests
 			InteractionManager.Instance.FocusObject = null;
 			Host.SetTouches();
 			foreach (Component c in objects) Object.Destroy(c.gameObject);
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 
 		[Fact]

@@ -27,7 +27,7 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void FilesAndXml()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "fw2-" + Guid.NewGuid().ToString("N"));
+			string dir = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N"));
 			string file = FileUtil.CreateFileIfNotExist(Path.Combine(dir, "sub", "lang.xml"));
 			Assert.DoesNotContain('\\', file);
 			Assert.Equal(dir.Replace('\\', '/') + "/sub/lang", FileUtil.StripFileExtension(file));
@@ -40,7 +40,7 @@ namespace ValdaLor.Tests
 			Assert.Equal(2, XMLUtil.GetAttributeOrDefault(doc.DocumentElement.FirstChild, "FontScale", 1));
 			Assert.Equal(1f, XMLUtil.GetAttributeOrDefault(doc.DocumentElement.LastChild, "FontScale", 1f));
 			Assert.Equal(7, XMLUtil.GetInnerTextOrDefault(doc.DocumentElement.LastChild, 0));
-			Assert.Empty(XMLUtil.LoadXMLResource("fw2/none").ChildNodes);
+			Assert.Empty(XMLUtil.LoadXMLResource("test/none").ChildNodes);
 			FileUtil.DeleteDirectoryIfEmpty(Path.Combine(dir, "sub"));
 			Assert.True(File.Exists(file));
 			FileUtil.DeleteFileIfExists(file);
@@ -53,10 +53,10 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void BoundsOfChildrenAndHitOrder()
 		{
-			GameObject root = new GameObject("FW2Bounds");
+			GameObject root = new GameObject("TestBounds");
 			root.transform.position = new Vector3(10f, 0f, 0f);
 			Assert.False(GameObjectUtil.GetRendererBoundsOfChildren(root, out Bounds none));
-			GameObject left = Fw2.Child(root, "left", -5f), right = Fw2.Child(root, "right", 5f), off = Fw2.Child(root, "off", 50f);
+			GameObject left = SceneRig.Child(root, "left", -5f), right = SceneRig.Child(root, "right", 5f), off = SceneRig.Child(root, "off", 50f);
 			foreach (GameObject go in new[] { left, right, off })
 			{
 				go.AddComponent<MeshRenderer>().localBounds = new Bounds(Vector3.zero, Vector3.one * 2f);
@@ -64,11 +64,11 @@ namespace ValdaLor.Tests
 			}
 			off.SetActive(false);
 			Assert.True(GameObjectUtil.GetRendererBoundsOfChildren(root, out Bounds shown));
-			Fw2.Near(new Vector3(10f, 0f, 0f), shown.center);
-			Fw2.Near(new Vector3(12f, 2f, 2f), shown.size);
+			SceneRig.Near(new Vector3(10f, 0f, 0f), shown.center);
+			SceneRig.Near(new Vector3(12f, 2f, 2f), shown.size);
 			Assert.True(GameObjectUtil.GetColliderBoundsOfChildren(root, out Bounds all, true));
-			Fw2.Near(new Vector3(61f, 1f, 1f), all.max);
-			Fw2.Near(new Vector3(4f, -1f, -1f), all.min);
+			SceneRig.Near(new Vector3(61f, 1f, 1f), all.max);
+			SceneRig.Near(new Vector3(4f, -1f, -1f), all.min);
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (float x in new[] { 9f, -3f, 1f, 4f }) hits.Add(new RaycastHit { point = new Vector3(x, 0f, 0f) });
 			RaycastHitComparer nearestFirst = new RaycastHitComparer(new Vector3(2f, 0f, 0f));
@@ -77,7 +77,7 @@ namespace ValdaLor.Tests
 			Assert.Equal(0, nearestFirst.Compare(hits[0], new RaycastHit { point = new Vector3(3f, 0f, 0f) }));
 			Assert.Equal("Btn", AssetUtil.StripAssetName("Btn2X(Clone)"));
 			Assert.Equal("BgSky", AssetUtil.StripAssetName("Bg4XSky1X"));
-			Fw2.Kill(root);
+			SceneRig.Kill(root);
 		}
 	}
 }

@@ -15,11 +15,11 @@ namespace ValdaLor.Tests
 			UpdateUtil.CallLaterFrames(2, () => fired.Add("frames"));
 			UpdateUtil.CallLaterSeconds(0.25f, () => fired.Add("seconds"));
 			UpdateUtil.CancelCall(UpdateUtil.CallLaterFrames(1, () => fired.Add("cancelled")));
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Empty(fired);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Equal(new[] { "frames" }, fired);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Equal(new[] { "frames", "seconds" }, fired);
 		}
 
@@ -28,17 +28,17 @@ namespace ValdaLor.Tests
 		{
 			var fired = new List<int>();
 			uint first = UpdateUtil.CallLaterFrames(1, () => fired.Add(1));
-			Fw1.Step();
+			FrameworkRig.Step();
 			// The pooled call may be reused under a new id; the spent id must not reach it.
 			UpdateUtil.CallLaterFrames(1, () => fired.Add(2));
 			UpdateUtil.CancelCall(first);
 			UpdateUtil.CancelCall(0);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Equal(new[] { 1, 2 }, fired);
 			UpdateUtil.CallLaterFrames(1, () => UpdateUtil.CallLaterFrames(1, () => fired.Add(3)));
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Equal(2, fired.Count);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Equal(new[] { 1, 2, 3 }, fired);
 		}
 
@@ -56,15 +56,15 @@ namespace ValdaLor.Tests
 			}
 			CoroutineUtil.StartCoroutineFunction(Routine("a"));
 			Assert.Equal(new[] { "a 0" }, steps);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Equal(new[] { "a 0", "a 1" }, steps);
-			Fw1.Step(3);
+			FrameworkRig.Step(3);
 			Assert.Equal(2, steps.Count);
-			Fw1.Step(3);
+			FrameworkRig.Step(3);
 			Assert.Equal("a 2", steps[2]);
 			CoroutineUtil.StartCoroutineFunction(Routine("b"));
 			CoroutineUtil.StopAllCoroutineFunctions();
-			Fw1.Step(2);
+			FrameworkRig.Step(2);
 			Assert.Equal("b 0", steps[3]);
 			Assert.Equal(4, steps.Count);
 		}

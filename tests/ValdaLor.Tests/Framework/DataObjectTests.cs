@@ -9,14 +9,14 @@ namespace ValdaLor.Tests
 {
 	public class DataObjectTests
 	{
-		class Fw1VO : KAbstractDataVO
+		class TestVO : KAbstractDataVO
 		{
 			public int Count;
 			public List<int> Scores;
 			public Dictionary<string, float> Weights;
 			public UserDataVO User;
 
-			public Fw1VO()
+			public TestVO()
 			{
 				OptInSerialization();
 				OptInBinding();
@@ -59,10 +59,10 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void ValuesListsDictionariesAndNestedObjectsKeepTheirTypes()
 		{
-			Fw1VO vo = new Fw1VO { Count = 3, Scores = new List<int> { 1, 2 }, Weights = new Dictionary<string, float> { { "a", 0.5f } }, User = new UserDataVO { isMuted = true } };
+			TestVO vo = new TestVO { Count = 3, Scores = new List<int> { 1, 2 }, Weights = new Dictionary<string, float> { { "a", 0.5f } }, User = new UserDataVO { isMuted = true } };
 			string json = vo.Serialization.SerializeToJSONString();
 			Assert.Equal(json, vo.Serialization.SerializeToJSONString());
-			Fw1VO back = new Fw1VO();
+			TestVO back = new TestVO();
 			back.Serialization.DeserializeFromJSONString(json);
 			Assert.Equal(3, back.Count);
 			Assert.Equal(new[] { 1, 2 }, back.Scores);
@@ -72,7 +72,7 @@ namespace ValdaLor.Tests
 			UserDataVO empty = new UserDataVO { isMuted = true };
 			empty.Serialization.DeserializeFromJSONString("{}");
 			Assert.False(empty.isMuted);
-			Assert.Throws<KeyNotFoundException>(() => new Fw1VO().Serialization.DeserializeFromJSONString("{\"Count\":1}"));
+			Assert.Throws<KeyNotFoundException>(() => new TestVO().Serialization.DeserializeFromJSONString("{\"Count\":1}"));
 			Assert.Throws<InvalidCastException>(() => new UserDataVO().Serialization.DeserializeFromJSONString("[1]"));
 			// The serialized dictionary outlives the objects that made it.
 			Dictionary<string, object> kept = vo.Serialization.SerializeToDictionary();
@@ -85,7 +85,7 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void BindingsTellWhichPropertyChangedUntilDisposed()
 		{
-			Fw1VO vo = new Fw1VO();
+			TestVO vo = new TestVO();
 			var seen = new List<string>();
 			object sender = null;
 			vo.Bindings.OnPropertyChanged += (s, e) => { sender = s; seen.Add(e.PropertyName); };

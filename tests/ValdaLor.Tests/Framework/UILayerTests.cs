@@ -5,15 +5,15 @@ using Xunit;
 
 namespace ValdaLor.Tests
 {
-	[UILayer("fw1")]
-	public class Fw1Screen : AbstractUI
+	[UILayer("test")]
+	public class TestScreen : AbstractUI
 	{
 		public int Inits;
 		public override void Init() { Inits++; }
 	}
 
 	// Plays out until the test ends it, letting the next screen in on the way.
-	public class Fw1WaitingScreen : Fw1Screen
+	public class TestWaitingScreen : TestScreen
 	{
 		public override void PlayOut() { DispatchPlayOutStart(); }
 		public void LetNextIn() { DispatchAllowNextUIPlayInStart(); }
@@ -30,9 +30,9 @@ namespace ValdaLor.Tests
 
 		static UIManager NewManager()
 		{
-			Fw1.Catalogues();
-			Camera camera = new GameObject("fw1 ui camera").AddComponent<Camera>();
-			UIManager ui = UIManager.Create("fw1", camera);
+			FrameworkRig.Catalogues();
+			Camera camera = new GameObject("test ui camera").AddComponent<Camera>();
+			UIManager ui = UIManager.Create("test", camera);
 			camera.transform.parent = ui.transform;
 			return ui;
 		}
@@ -40,35 +40,35 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void ScreenLoadsThroughItsLibrariesOntoItsLayerAndClears()
 		{
-			string lib = Fw1.Library("fw1.ui.karts", "KartsUI").Key;
+			string lib = FrameworkRig.Library("test.ui.karts", "KartsUI").Key;
 			UIManager ui = NewManager();
 			UILayer hud = ui.AddLayer("UPPER_HUD", -10f, null);
-			UILoader<KartUI> loader = ui.Show(UIFactory.Create<KartUI>("fw1.ui.karts").AddRequiredAssetLibrary(lib));
+			UILoader<KartUI> loader = ui.Show(UIFactory.Create<KartUI>("test.ui.karts").AddRequiredAssetLibrary(lib));
 			bool complete = false;
 			loader.OnComplete += (s, e) => complete = true;
-			Fw1.Step(2);
+			FrameworkRig.Step(2);
 			Assert.True(complete);
 			Assert.Same(loader.UIInstance, hud.ActiveUI);
 			Assert.Same(hud.transform, hud.ActiveUI.transform.parent);
 			Assert.True(hud.ActiveUI.gameObject.activeInHierarchy);
 			ui.ClearLayer("UPPER_HUD");
 			Assert.Null(hud.ActiveUI);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.False(loader.UIInstance);
 			ui.Dispose();
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 
 		[Fact]
 		public void SameTypeNeedsForceShowAndAForcedLayerOverridesTheAttribute()
 		{
-			string lib = Fw1.Library("fw1.ui.force", "KartsUI").Key;
+			string lib = FrameworkRig.Library("test.ui.force", "KartsUI").Key;
 			UIManager ui = NewManager();
-			UILayer hud = ui.AddLayer("UPPER_HUD", 0f, null), other = ui.AddLayer("fw1.other", -5f, null);
+			UILayer hud = ui.AddLayer("UPPER_HUD", 0f, null), other = ui.AddLayer("test.other", -5f, null);
 			System.Func<bool, string, UILoader<KartUI>> show = (force, layer) =>
 			{
-				UILoader<KartUI> l = ui.Show(UIFactory.Create<KartUI>("fw1.ui.force").AddRequiredAssetLibrary(lib), force, layer);
-				Fw1.Step(2);
+				UILoader<KartUI> l = ui.Show(UIFactory.Create<KartUI>("test.ui.force").AddRequiredAssetLibrary(lib), force, layer);
+				FrameworkRig.Step(2);
 				return l;
 			};
 			UILoader<KartUI> first = show(false, null), refused = show(false, null);
@@ -77,38 +77,38 @@ namespace ValdaLor.Tests
 			UILoader<KartUI> forced = show(true, null);
 			Assert.Same(forced.UIInstance, hud.ActiveUI);
 			Assert.False(first.UIInstance);
-			UILoader<KartUI> elsewhere = show(false, "fw1.other");
+			UILoader<KartUI> elsewhere = show(false, "test.other");
 			Assert.Same(elsewhere.UIInstance, other.ActiveUI);
-			Assert.Equal("fw1.other", elsewhere.UIInstance.CurrentLayer);
+			Assert.Equal("test.other", elsewhere.UIInstance.CurrentLayer);
 			ui.Dispose();
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 
 		[Fact]
 		public void WaitingScreenHandsOverWhenItAllowsAndGoesWhenItsPlayOutEnds()
 		{
-			UILayer layer = UILayer.Create("fw1", 0f, null);
-			Fw1WaitingScreen old = NewScreen<Fw1WaitingScreen>();
+			UILayer layer = UILayer.Create("test", 0f, null);
+			TestWaitingScreen old = NewScreen<TestWaitingScreen>();
 			old.ShouldWaitForNextUIToLoad = true;
 			layer.Show(old);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Same(old, layer.ActiveUI);
 			Assert.Equal(1, old.Inits);
-			Fw1Screen next = NewScreen<Fw1Screen>();
+			TestScreen next = NewScreen<TestScreen>();
 			layer.Show(next);
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Same(old, layer.PreviousUI);
 			Assert.False(next.gameObject.activeSelf);
 			old.LetNextIn();
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.Same(next, layer.ActiveUI);
 			Assert.True(old);
 			old.PlayOutComplete();
-			Fw1.Step();
+			FrameworkRig.Step();
 			Assert.False(old);
 			Assert.Null(layer.PreviousUI);
 			layer.Dispose();
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 	}
 }

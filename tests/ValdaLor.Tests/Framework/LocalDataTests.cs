@@ -25,9 +25,9 @@ namespace ValdaLor.Tests
 			Assert.Equal(LocalDataResultCodeEnum.DELETE_OK, LocalDataUtil.Delete(path).ResultCode);
 			Assert.Equal(LocalDataResultCodeEnum.FILE_NOT_FOUND_ERROR, LocalDataUtil.Load(path, "secret").ResultCode);
 			// A path shorter than the IV's eight bytes works too.
-			Assert.Equal(LocalDataResultCodeEnum.SAVE_OK, LocalDataUtil.Save("fw1.dat", data, "secret").ResultCode);
-			Assert.Equal(data, LocalDataUtil.Load("fw1.dat", "secret").Data);
-			LocalDataUtil.Delete("fw1.dat");
+			Assert.Equal(LocalDataResultCodeEnum.SAVE_OK, LocalDataUtil.Save("test.dat", data, "secret").ResultCode);
+			Assert.Equal(data, LocalDataUtil.Load("test.dat", "secret").Data);
+			LocalDataUtil.Delete("test.dat");
 			Host.PersistentDataPath = was;
 		}
 

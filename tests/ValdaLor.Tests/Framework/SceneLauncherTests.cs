@@ -13,36 +13,36 @@ namespace ValdaLor.Tests
 		{
 			string level = Application.loadedLevelName;
 			int loads = 0;
-			Host.Scenes["FW2App"] = () => loads++;
-			GameObject root = new GameObject("FW2SceneRoot"), again = new GameObject("FW2AppRoot");
+			Host.Scenes["TestApp"] = () => loads++;
+			GameObject root = new GameObject("TestSceneRoot"), again = new GameObject("TestAppRoot");
 			KSceneLauncher launcher = Launcher(root);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.False(root);
 			Assert.Null(launcher.RootGameObject);
 			Assert.Equal(1, loads);
-			Assert.Equal("FW2App", Application.loadedLevelName);
+			Assert.Equal("TestApp", Application.loadedLevelName);
 			KSceneLauncher inApp = Launcher(again);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.True(again);
 			Assert.Equal(1, loads);
 			// A scene that fails to load is logged.
-			Host.Scenes["FW2App"] = () => throw new System.InvalidOperationException("no scene");
-			Application.LoadLevel("FW2Other");
+			Host.Scenes["TestApp"] = () => throw new System.InvalidOperationException("no scene");
+			Application.LoadLevel("TestOther");
 			KSceneLauncher failing = Launcher(again);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.False(again);
 			Assert.Null(failing.RootGameObject);
-			Host.Scenes.Remove("FW2App");
+			Host.Scenes.Remove("TestApp");
 			if (!Host.Scenes.ContainsKey(level)) Application.LoadLevel(level);
-			Fw2.Kill(launcher.gameObject, inApp.gameObject, failing.gameObject);
+			SceneRig.Kill(launcher.gameObject, inApp.gameObject, failing.gameObject);
 		}
 
 		static KSceneLauncher Launcher(GameObject root)
 		{
-			GameObject go = new GameObject("FW2Launcher");
+			GameObject go = new GameObject("TestLauncher");
 			go.SetActive(false);
 			KSceneLauncher launcher = go.AddComponent<KSceneLauncher>();
-			launcher.ApplicationSceneName = "FW2App";
+			launcher.ApplicationSceneName = "TestApp";
 			launcher.RootGameObject = root;
 			go.SetActive(true);
 			return launcher;
@@ -54,10 +54,10 @@ namespace ValdaLor.Tests
 		public void DestroyAllDropsEveryOtherRootThenLoadsTheScene()
 		{
 			GameObject fresh = null;
-			Host.Scenes["FW2Reset"] = () => fresh = new GameObject("FW2Fresh");
-			GameObject a = new GameObject("FW2A"), b = new GameObject("FW2B"), bChild = Fw2.Child(b, "FW2BChild");
-			GameObject utilGo = new GameObject("FW2DestroyAll");
-			utilGo.AddComponent<DestroyAllUtil>().SceneToLoadName = "FW2Reset";
+			Host.Scenes["TestReset"] = () => fresh = new GameObject("TestFresh");
+			GameObject a = new GameObject("TestA"), b = new GameObject("TestB"), bChild = SceneRig.Child(b, "TestBChild");
+			GameObject utilGo = new GameObject("TestDestroyAll");
+			utilGo.AddComponent<DestroyAllUtil>().SceneToLoadName = "TestReset";
 			List<Transform> kept = new List<Transform>();
 			foreach (Transform t in Object.FindObjectsOfType<Transform>())
 			{
@@ -65,14 +65,14 @@ namespace ValdaLor.Tests
 				kept.Add(t);
 				t.parent = utilGo.transform;
 			}
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			foreach (Transform t in kept) t.parent = null;
 			Assert.False(a || b || bChild);
 			Assert.True(utilGo);
 			Assert.True(fresh);
 			Assert.All(kept, t => Assert.True(t));
-			Host.Scenes.Remove("FW2Reset");
-			Fw2.Kill(utilGo, fresh);
+			Host.Scenes.Remove("TestReset");
+			SceneRig.Kill(utilGo, fresh);
 		}
 	}
 }

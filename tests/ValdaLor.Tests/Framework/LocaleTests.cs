@@ -36,7 +36,7 @@ namespace ValdaLor.Tests
 			LocaleUtil.SetTextOnChildren(label.gameObject, "plain", locale);
 			Assert.Equal(new[] { "Plain", "Plain", "Plain" }, new[] { label.text, child.text, hidden.text });
 			UnityEngine.Object.Destroy(label.gameObject);
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 
 		[Fact]
@@ -53,10 +53,10 @@ namespace ValdaLor.Tests
 			Assert.Equal("Bye {name}", label.text);
 			Assert.Equal(Vector3.one, label.scale);
 			Assert.Same(font, label.font);
-			Assert.Throws<Exception>(() => locale.SetText("fw1.none", label));
+			Assert.Throws<Exception>(() => locale.SetText("test.none", label));
 			Assert.Throws<KeyNotFoundException>(() => locale.SetText("lost", label));
 			UnityEngine.Object.Destroy(label.gameObject);
-			Fw1.Step();
+			FrameworkRig.Step();
 		}
 	}
 }

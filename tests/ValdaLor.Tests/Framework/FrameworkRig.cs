@@ -10,12 +10,12 @@ using Xunit;
 
 namespace ValdaLor.Tests
 {
-	/// <summary>Shared bits of the Framework1 tests.</summary>
-	static class Fw1
+	/// <summary>Frames and asset libraries for the framework tests.</summary>
+	static class FrameworkRig
 	{
 		static int s_Libraries;
 
-		static Fw1()
+		static FrameworkRig()
 		{
 			if (AssetManager.Instance.SizeFallback == null) AssetManager.Instance.SizeFallback = new[] { "SizeCommon" };
 		}

@@ -3,8 +3,8 @@ using Xunit;
 
 namespace ValdaLor.Tests
 {
-	/// <summary>The game's jobs, each driven through the built Player with a command script.</summary>
-	public class GameJobTests
+	/// <summary>The game's paths, each driven through the built Player with a command script.</summary>
+	public class GameScriptTests
 	{
 		// Answers the first-run question "no" twice and leaves the free-page download view for the menu.
 		const string PastQuestion = "wait 8\ntap noBtn\nwait 4\ntap noBtn\nwait 4\ntap continueBtn\nwait 4\ntap backBtn\nwait 4\n";

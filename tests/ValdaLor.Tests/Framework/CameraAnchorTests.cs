@@ -9,7 +9,7 @@ namespace ValdaLor.Tests
 	{
 		static Transform Helper(AnchorHelperEnum anchor)
 		{
-			GameObject go = new GameObject("FW2Anchored");
+			GameObject go = new GameObject("TestAnchored");
 			go.SetActive(false);
 			go.transform.position = new Vector3(5f, 6f, 7f);
 			go.AddComponent<AnchorHelper>().Anchor = anchor;
@@ -21,13 +21,13 @@ namespace ValdaLor.Tests
 		static Camera Anchors(out float half)
 		{
 			CameraAnchorManager.Instance.Dispose();
-			Camera cam = new GameObject("FW2AnchorCam").AddComponent<Camera>();
+			Camera cam = new GameObject("TestAnchorCam").AddComponent<Camera>();
 			cam.transform.position = new Vector3(100f, 50f, -10f);
 			cam.orthographic = true;
 			cam.orthographicSize = 200f;
 			half = 200f * Screen.width / Screen.height;
 			CameraAnchorManager.Instance.CreateAnchors(cam);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			return cam;
 		}
 
@@ -36,9 +36,9 @@ namespace ValdaLor.Tests
 		{
 			Camera cam = Anchors(out float half);
 			Transform corner = Helper(AnchorHelperEnum.TOP_RIGHT);
-			Fw2.Near(new Vector3(100f + half, 250f, 7f), corner.position);
+			SceneRig.Near(new Vector3(100f + half, 250f, 7f), corner.position);
 			CameraAnchorManager.Instance.Dispose();
-			Fw2.Kill(cam.gameObject, corner.gameObject);
+			SceneRig.Kill(cam.gameObject, corner.gameObject);
 		}
 
 		[Fact]
@@ -48,17 +48,17 @@ namespace ValdaLor.Tests
 			Assert.Equal(Vector3.zero, CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.TOP_LEFT));
 			Camera cam = Anchors(out float half);
 			CameraAnchorManager.Instance.CreateAnchors(cam);
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.Equal(9, GameObject.Find("[Camera Anchor Manager]").transform.childCount);
-			Fw2.Near(new Vector3(100f - half, -150f, 0f), CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.BOTTOM_LEFT));
+			SceneRig.Near(new Vector3(100f - half, -150f, 0f), CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.BOTTOM_LEFT));
 			Transform left = Helper(AnchorHelperEnum.ONLY_LEFT), right = Helper(AnchorHelperEnum.ONLY_RIGHT);
 			Transform top = Helper(AnchorHelperEnum.ONLY_TOP), bottom = Helper(AnchorHelperEnum.ONLY_BOTTOM);
-			Fw2.Near(new Vector3(100f - half, 6f, 7f), left.position);
-			Fw2.Near(new Vector3(100f + half, 6f, 7f), right.position);
-			Fw2.Near(new Vector3(5f, 250f, 7f), top.position);
-			Fw2.Near(new Vector3(5f, -150f, 7f), bottom.position);
+			SceneRig.Near(new Vector3(100f - half, 6f, 7f), left.position);
+			SceneRig.Near(new Vector3(100f + half, 6f, 7f), right.position);
+			SceneRig.Near(new Vector3(5f, 250f, 7f), top.position);
+			SceneRig.Near(new Vector3(5f, -150f, 7f), bottom.position);
 			CameraAnchorManager.Instance.Dispose();
-			Fw2.Kill(cam.gameObject, left.gameObject, right.gameObject, top.gameObject, bottom.gameObject);
+			SceneRig.Kill(cam.gameObject, left.gameObject, right.gameObject, top.gameObject, bottom.gameObject);
 		}
 	}
 }

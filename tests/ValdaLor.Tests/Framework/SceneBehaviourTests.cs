@@ -19,7 +19,7 @@ namespace ValdaLor.Tests
 			bool was = go.activeSelf;
 			go.SetActive(false);
 			T c = go.AddComponent<T>();
-			for (int i = 0; i < fields.Length; i += 2) Fw2.Set(c, (string)fields[i], fields[i + 1]);
+			for (int i = 0; i < fields.Length; i += 2) SceneRig.Set(c, (string)fields[i], fields[i + 1]);
 			go.SetActive(was);
 			return c;
 		}
@@ -27,78 +27,78 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void OrbitCameraCirclesItsTargetAndCloudsTurn()
 		{
-			GameObject target = new GameObject("FW2OrbitTarget"), cam = new GameObject("FW2Orbit"), cloud = new GameObject("FW2Cloud");
+			GameObject target = new GameObject("TestOrbitTarget"), cam = new GameObject("TestOrbit"), cloud = new GameObject("TestCloud");
 			target.transform.position = new Vector3(0f, 1f, 0f);
 			cam.transform.position = new Vector3(0f, 1f, -10f);
 			Add<OrbitCam>(cam, "target", target.transform);
-			Fw2.Near(Vector3.forward, cam.transform.forward);
+			SceneRig.Near(Vector3.forward, cam.transform.forward);
 			Add<CloudRotation>(cloud);
-			Fw2.Frames(10);
+			SceneRig.Frames(10);
 			float a = 10f * Mathf.Deg2Rad;
-			Fw2.Near(new Vector3(-10f * Mathf.Sin(a), 1f, -10f * Mathf.Cos(a)), cam.transform.position);
+			SceneRig.Near(new Vector3(-10f * Mathf.Sin(a), 1f, -10f * Mathf.Cos(a)), cam.transform.position);
 			Assert.Equal(10f, cloud.transform.localEulerAngles.y, 2);
-			Fw2.Kill(target, cam, cloud);
+			SceneRig.Kill(target, cam, cloud);
 		}
 
 		[Fact]
 		public void ButtonShrinksWhileHeldUntilItsFeedbackIsDestroyed()
 		{
-			GameObject btnGo = new GameObject("FW2ScaleBtn"), fxGo = new GameObject("FW2ScaleFx");
-			btnGo.layer = Fw2.Layer;
+			GameObject btnGo = new GameObject("TestScaleBtn"), fxGo = new GameObject("TestScaleFx");
+			btnGo.layer = SceneRig.Layer;
 			btnGo.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
 			ScaleButtonTween fx = Add<ScaleButtonTween>(fxGo, "targetBtn", btnGo.AddComponent<KSimpleButton>());
-			Fw2.Press(0f, 0f, TouchPhase.Began);
-			Fw2.Frames(4);
-			Fw2.Near(new Vector3(0.95f, 0.95f, 1f), btnGo.transform.localScale);
-			Fw2.Press(0f, 0f, TouchPhase.Ended);
-			Fw2.Frames(4);
-			Fw2.Near(Vector3.one, btnGo.transform.localScale);
+			SceneRig.Press(0f, 0f, TouchPhase.Began);
+			SceneRig.Frames(4);
+			SceneRig.Near(new Vector3(0.95f, 0.95f, 1f), btnGo.transform.localScale);
+			SceneRig.Press(0f, 0f, TouchPhase.Ended);
+			SceneRig.Frames(4);
+			SceneRig.Near(Vector3.one, btnGo.transform.localScale);
 			UnityEngine.Object.Destroy(fx);
-			Fw2.Press(0f, 0f, TouchPhase.Began);
-			Fw2.Frames(4);
-			Fw2.Near(Vector3.one, btnGo.transform.localScale);
-			Fw2.Tap(0f, 0f);
-			Fw2.Kill(btnGo, fxGo);
+			SceneRig.Press(0f, 0f, TouchPhase.Began);
+			SceneRig.Frames(4);
+			SceneRig.Near(Vector3.one, btnGo.transform.localScale);
+			SceneRig.Tap(0f, 0f);
+			SceneRig.Kill(btnGo, fxGo);
 		}
 
 		[Fact]
 		public void DemoSweepsTheParticlesEmittingOnlyWhileMoving()
 		{
-			GameObject go = new GameObject("FW2Demo");
-			ParticleSystem particles = Fw2.Child(go, "particles").AddComponent<ParticleSystem>();
+			GameObject go = new GameObject("TestDemo");
+			ParticleSystem particles = SceneRig.Child(go, "particles").AddComponent<ParticleSystem>();
 			Add<Demo>(go, "particles", particles);
 			Assert.True(particles.isPlaying && !particles.enableEmission);
-			Fw2.Frames(2, 0.5f);
-			Fw2.Near(new Vector3(1.8f, 0.7f, -1.9f), particles.transform.position);
+			SceneRig.Frames(2, 0.5f);
+			SceneRig.Near(new Vector3(1.8f, 0.7f, -1.9f), particles.transform.position);
 			Assert.False(particles.enableEmission);
-			Fw2.Frames(6, 0.5f);
+			SceneRig.Frames(6, 0.5f);
 			Assert.True(particles.enableEmission);
 			Assert.InRange(particles.transform.position.x, -1.79f, 1.79f);
-			Fw2.Frames(45, 0.5f);
+			SceneRig.Frames(45, 0.5f);
 			Assert.False(particles.enableEmission);
-			Fw2.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
-			Fw2.Kill(go);
+			SceneRig.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
+			SceneRig.Kill(go);
 		}
 
 		[Fact]
 		public void WireframeHandlerShowsChildrenOnlyWhileDetectedOrTracked()
 		{
-			GameObject go = new GameObject("FW2Wire"), model = Fw2.Child(go, "model"), hidden = Fw2.Child(go, "hidden");
-			go.AddComponent<TrackableBehaviour>().TrackableName = "FW2Marker";
+			GameObject go = new GameObject("TestWire"), model = SceneRig.Child(go, "model"), hidden = SceneRig.Child(go, "hidden");
+			go.AddComponent<TrackableBehaviour>().TrackableName = "TestMarker";
 			go.AddComponent<WireframeTrackableEventHandler>();
 			hidden.SetActive(false);
 			Behaviour[] parts = { model.AddComponent<WireframeBehaviour>(), hidden.AddComponent<WireframeBehaviour>() };
 			Renderer look = hidden.AddComponent<MeshRenderer>();
 			Collider box = model.AddComponent<BoxCollider>();
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Converter<TrackableBehaviour.Status, int> shown = status =>
 			{
-				VuforiaDevice.SetTarget("FW2Marker", status, true);
+				VuforiaDevice.SetTarget("TestMarker", status, true);
 				return Array.FindAll(parts, p => p.enabled).Length + (look.enabled ? 1 : 0) + (box.enabled ? 1 : 0);
 			};
 			TrackableBehaviour.Status[] statuses = { TrackableBehaviour.Status.NOT_FOUND, TrackableBehaviour.Status.TRACKED, TrackableBehaviour.Status.EXTENDED_TRACKED, TrackableBehaviour.Status.DETECTED };
 			Assert.Equal(new[] { 0, 4, 0, 4 }, Array.ConvertAll(statuses, shown));
-			Fw2.Kill(go);
+			SceneRig.Kill(go);
 		}
 
 		// The game's sound holders for one test; Dispose puts the old ones back.
@@ -107,18 +107,18 @@ namespace ValdaLor.Tests
 			readonly MusicLibrary oldLibrary = MusicLibrary.instance;
 			readonly AudioManager oldAudio = AppContent.AUDIO_MANAGER;
 			public readonly AudioManager Audio = AppContent.AUDIO_MANAGER = AudioManager.Create();
-			readonly GameObject library = new GameObject("FW2Music");
+			readonly GameObject library = new GameObject("TestMusic");
 
 			public Sound()
 			{
-				library.AddComponent<MusicLibrary>().jewelsAudio = new[] { AudioClip.Create("fw2jewel", 44100, 1, 44100, false) };
+				library.AddComponent<MusicLibrary>().jewelsAudio = new[] { AudioClip.Create("jewel", 44100, 1, 44100, false) };
 			}
 
 			public void Dispose()
 			{
 				MusicLibrary.instance = oldLibrary;
 				AppContent.AUDIO_MANAGER = oldAudio;
-				Fw2.Kill(library, Audio.gameObject);
+				SceneRig.Kill(library, Audio.gameObject);
 			}
 		}
 
@@ -126,8 +126,8 @@ namespace ValdaLor.Tests
 		public void JewelSpinsUntilAKartTakesIt()
 		{
 			using Sound sound = new Sound();
-			GameObject root = new GameObject("FW2Jewel"), a = Fw2.Child(root, "a"), b = Fw2.Child(root, "b");
-			GameObject other = new GameObject("FW2Rock"), kart = new GameObject("FW2JewelKart");
+			GameObject root = new GameObject("TestJewel"), a = SceneRig.Child(root, "a"), b = SceneRig.Child(root, "b");
+			GameObject other = new GameObject("TestRock"), kart = new GameObject("TestJewelKart");
 			kart.tag = "PhysicsKart";
 			a.SetActive(false);
 			b.SetActive(false);
@@ -138,29 +138,29 @@ namespace ValdaLor.Tests
 			JewelController jewel = Add<JewelController>(root, "jewels", new[] { a, b });
 			Assert.True(a.activeSelf != b.activeSelf);
 			Transform shown = (a.activeSelf ? a : b).transform;
-			Fw2.Frames(20);
+			SceneRig.Frames(20);
 			Assert.NotEqual(0f, shown.localEulerAngles.y);
 			jewel.OnTriggerEnter(other.AddComponent<BoxCollider>());
-			Fw2.Frames(5);
+			SceneRig.Frames(5);
 			Assert.True(root.activeSelf);
 			jewel.OnTriggerEnter(kart.AddComponent<BoxCollider>());
 			Quaternion spin = shown.localRotation;
-			Fw2.Frames(5);
+			SceneRig.Frames(5);
 			Assert.False(root.activeSelf);
 			Assert.Equal(1, taken);
-			Fw2.Near(Vector3.one * 0.5f, root.transform.localScale);
+			SceneRig.Near(Vector3.one * 0.5f, root.transform.localScale);
 			Assert.Equal(spin, shown.localRotation);
 			Assert.Single(sound.Audio.GetComponentsInChildren<AudioSource>());
 			AppData.DispatchDestroyActiveGame();
 			Assert.True(AppData.OnGameEnabled == null || Array.TrueForAll(AppData.OnGameEnabled.GetInvocationList(), d => d.Target != jewel));
 			AppData.OnJewelCollision -= onTaken;
-			Fw2.Kill(root, other, kart);
+			SceneRig.Kill(root, other, kart);
 		}
 
 		[Fact]
 		public void RampJumpsKartsHeadingAlongItOncePerEntry()
 		{
-			GameObject ramp = new GameObject("FW2Ramp"), kart = new GameObject("FW2RampKart"), rock = new GameObject("FW2RampRock");
+			GameObject ramp = new GameObject("TestRamp"), kart = new GameObject("TestRampKart"), rock = new GameObject("TestRampRock");
 			kart.tag = "PhysicsKart";
 			Collider kartBox = kart.AddComponent<BoxCollider>();
 			JumpController jump = Add<JumpController>(ramp, "isFacingRight", true);
@@ -178,12 +178,12 @@ namespace ValdaLor.Tests
 			jump.OnTriggerEnter(kartBox);
 			Assert.Equal((1, 0), (left, right));
 			jump.OnTriggerExit(kartBox);
-			Fw2.Set(jump, "isFacingRight", false);
+			SceneRig.Set(jump, "isFacingRight", false);
 			jump.OnTriggerEnter(kartBox);
 			Assert.Equal((1, 1), (left, right));
 			AppData.OnJumpLeftCollision -= onLeft;
 			AppData.OnJumpRightCollision -= onRight;
-			Fw2.Kill(ramp, kart, rock);
+			SceneRig.Kill(ramp, kart, rock);
 		}
 
 		// Floor top at y 0, a wall face at z 2.9, the target at z 8; the kart at the origin facing it, 0.3 up.
@@ -192,21 +192,21 @@ namespace ValdaLor.Tests
 			static readonly FieldInfo s_Cameras = typeof(KartCameras).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
 			readonly object oldCameras = s_Cameras.GetValue(null);
 			readonly Sound sound = new Sound();
-			public readonly GameObject Root = new GameObject("FW2KartTrack"), Cube, Kart;
+			public readonly GameObject Root = new GameObject("TestKartTrack"), Cube, Kart;
 			public readonly KartController Controller;
 
 			public Track()
 			{
-				GameObject floor = Fw2.Child(Root, "floor", 0f, -0.5f, 0f), wall = Fw2.Child(Root, "wall", 0f, 0.5f, 3f);
-				floor.layer = LayerMask.NameToLayer("FW2Floor");
-				wall.layer = LayerMask.NameToLayer("FW2Wall");
+				GameObject floor = SceneRig.Child(Root, "floor", 0f, -0.5f, 0f), wall = SceneRig.Child(Root, "wall", 0f, 0.5f, 3f);
+				floor.layer = LayerMask.NameToLayer("TestFloor");
+				wall.layer = LayerMask.NameToLayer("TestWall");
 				floor.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 20f);
 				wall.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 0.2f);
-				Cube = Fw2.Child(Root, "posCube", 0f, 0f, 8f);
-				Kart = Fw2.Child(Root, "kart", 0f, 0.3f, 0f);
-				Add<KartCameras>(Fw2.Child(Root, "cameras"), "twoDCamera", Fw2.Child(Root, "2d").AddComponent<Camera>());
+				Cube = SceneRig.Child(Root, "posCube", 0f, 0f, 8f);
+				Kart = SceneRig.Child(Root, "kart", 0f, 0.3f, 0f);
+				Add<KartCameras>(SceneRig.Child(Root, "cameras"), "twoDCamera", SceneRig.Child(Root, "2d").AddComponent<Camera>());
 				Controller = Add<KartController>(Kart, "sceneRoot", Root, "posCube", Cube,
-					"rightBumperReference", Fw2.Child(Kart, "r", 0.2f, 0.5f, 0.3f).transform, "leftBumperReference", Fw2.Child(Kart, "l", -0.2f, 0.5f, 0.3f).transform,
+					"rightBumperReference", SceneRig.Child(Kart, "r", 0.2f, 0.5f, 0.3f).transform, "leftBumperReference", SceneRig.Child(Kart, "l", -0.2f, 0.5f, 0.3f).transform,
 					"gameInputMaskLayer", (LayerMask)(1 << floor.layer), "boundaryCollisionLayer", (LayerMask)(1 << wall.layer));
 			}
 
@@ -216,9 +216,9 @@ namespace ValdaLor.Tests
 			{
 				Touch one = new Touch { phase = TouchPhase.Began }, two = new Touch { fingerId = 1, phase = TouchPhase.Began };
 				Host.SetTouches(fingers == 1 ? new[] { one } : new[] { one, two });
-				Fw2.Frames(frames);
+				SceneRig.Frames(frames);
 				Host.SetTouches();
-				Fw2.Frames(1);
+				SceneRig.Frames(1);
 			}
 
 			public void Dispose()
@@ -226,7 +226,7 @@ namespace ValdaLor.Tests
 				AppData.DispatchDestroyActiveGame();
 				s_Cameras.SetValue(null, oldCameras);
 				sound.Dispose();
-				Fw2.Kill(Root);
+				SceneRig.Kill(Root);
 			}
 		}
 
@@ -241,11 +241,11 @@ namespace ValdaLor.Tests
 			float z = track.Z;
 			Assert.InRange(z, 0.5f, 1.5f);
 			Assert.Equal(0f, track.Kart.transform.localPosition.y, 3);
-			Fw2.Near(Vector3.forward, track.Kart.transform.forward);
-			Fw2.Frames(10);
+			SceneRig.Near(Vector3.forward, track.Kart.transform.forward);
+			SceneRig.Frames(10);
 			Assert.InRange(track.Z, z, z + 0.6f);
 			z = track.Z;
-			Fw2.Frames(5);
+			SceneRig.Frames(5);
 			Assert.Equal(z, track.Z);
 		}
 
@@ -264,7 +264,7 @@ namespace ValdaLor.Tests
 			Host.SetTouches(new Touch { position = Vector2.zero, phase = TouchPhase.Began });
 			for (int i = 0; i < 40; i++)
 			{
-				Fw2.Frames(1);
+				SceneRig.Frames(1);
 				bounced |= track.Z < last - 0.01f;
 				last = track.Z;
 				most = Mathf.Max(most, last);
@@ -272,14 +272,14 @@ namespace ValdaLor.Tests
 			Assert.True(bounced);
 			Assert.InRange(most, 1.5f, 1.9f);
 			Host.SetTouches();
-			Fw2.Frames(20);
+			SceneRig.Frames(20);
 			track.Cube.transform.localPosition = track.Kart.transform.localPosition + new Vector3(0f, 0f, -0.2f);
 			last = track.Z;
 			track.Hold(1, 10);
 			Assert.Equal(last, track.Z);
 			KartController kart = track.Controller;
 			AppData.DispatchDestroyActiveGame();
-			Fw2.Frames(1);
+			SceneRig.Frames(1);
 			Assert.False(kart);
 			Assert.True(AppData.OnKartEnable == null || Array.TrueForAll(AppData.OnKartEnable.GetInvocationList(), d => d.Target != (object)kart));
 		}

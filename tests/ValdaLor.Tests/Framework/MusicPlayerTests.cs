@@ -9,46 +9,46 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void TrackFadesInThenTellsListeners()
 		{
-			Fw2.LoadLibrary();
+			SceneRig.LoadLibrary();
 			AudioManager audio = AudioManager.Create();
 			MusicPlayer player = new MusicPlayer(audio, 3);
 			int told = 0;
 			player.OnActiveMusicFadeInComplete += (s, e) => told++;
-			AudioElement track = player.PlayTrack("FW2Track", 1f);
+			AudioElement track = player.PlayTrack("TestTrack", 1f);
 			Assert.Equal(0f, track.Volume);
-			Fw2.Frames(5);
+			SceneRig.Frames(5);
 			Assert.InRange(track.Volume, 0.4f, 0.6f);
 			Assert.Equal(0, told);
-			Fw2.Frames(6);
+			SceneRig.Frames(6);
 			Assert.Equal(1f, track.Volume);
 			Assert.Equal(1, told);
 			player.Dispose();
-			Fw2.Kill(audio.gameObject);
+			SceneRig.Kill(audio.gameObject);
 		}
 
 		[Fact]
 		public void NoFadeTellsAtOnceAndANewTrackStopsTheOldWithItsFade()
 		{
-			Fw2.LoadLibrary();
+			SceneRig.LoadLibrary();
 			AudioManager audio = AudioManager.Create();
 			MusicPlayer player = new MusicPlayer(audio, 3);
 			int told = 0;
 			player.OnActiveMusicFadeInComplete += (s, e) => told++;
-			AudioElement first = player.PlayTrack("FW2Track", 1f);
+			AudioElement first = player.PlayTrack("TestTrack", 1f);
 			// The library's track is silent (no clip file); give its source a clip so playing shows.
 			AudioSource source = audio.GetComponentInChildren<AudioSource>();
-			source.clip = AudioClip.Create("fw2", 44100, 1, 44100, false);
+			source.clip = AudioClip.Create("test", 44100, 1, 44100, false);
 			Assert.True(source.isPlaying);
-			Fw2.Frames(5);
-			AudioElement second = player.PlayTrack("FW2Track", -1f);
+			SceneRig.Frames(5);
+			AudioElement second = player.PlayTrack("TestTrack", -1f);
 			Assert.False(source.isPlaying);
 			Assert.NotSame(first, second);
 			Assert.Equal(1f, second.Volume);
 			Assert.Equal(1, told);
-			Fw2.Frames(11);
+			SceneRig.Frames(11);
 			Assert.Equal(1, told);
 			player.Dispose();
-			Fw2.Kill(audio.gameObject);
+			SceneRig.Kill(audio.gameObject);
 		}
 	}
 }

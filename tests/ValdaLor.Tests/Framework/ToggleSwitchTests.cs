@@ -9,12 +9,12 @@ namespace ValdaLor.Tests
 		[Fact]
 		public void ThumbJumpsToTheMarkerOfTheNewState()
 		{
-			GameObject root = new GameObject("FW2Toggle");
+			GameObject root = new GameObject("TestToggle");
 			root.SetActive(false);
 			KToggleSwitch toggle = root.AddComponent<KToggleSwitch>();
-			toggle.OnStateTransform = Fw2.Child(root, "On", 40f).transform;
-			toggle.OffStateTransform = Fw2.Child(root, "Off", -40f).transform;
-			toggle.ThumbButton = Fw2.Child(root, "Thumb", 5f).transform;
+			toggle.OnStateTransform = SceneRig.Child(root, "On", 40f).transform;
+			toggle.OffStateTransform = SceneRig.Child(root, "Off", -40f).transform;
+			toggle.ThumbButton = SceneRig.Child(root, "Thumb", 5f).transform;
 			root.SetActive(true);
 			root.transform.position = new Vector3(100f, 10f, 0f);
 			toggle.IsOn = false;
@@ -28,7 +28,7 @@ namespace ValdaLor.Tests
 			toggle.ThumbButton.localPosition = Vector3.zero;
 			toggle.IsOn = false;
 			Assert.Equal(100f, toggle.ThumbButton.position.x, 3);
-			Fw2.Kill(root);
+			SceneRig.Kill(root);
 		}
 	}
 }
