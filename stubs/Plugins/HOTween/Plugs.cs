@@ -75,9 +75,9 @@ namespace Holoville.HOTween.Plugins
 			this.pathType = pathType;
 		}
 
-		public PlugVector3Path OrientToPath(bool lookAhead, float lookAheadAmount, Axis lockRotationAxis)
+		public PlugVector3Path OrientToPath(bool orientToPath, float lookAheadAmount, Axis lockRotationAxis)
 		{
-			orient = lookAhead;
+			orient = orientToPath;
 			lockAxis = lockRotationAxis;
 			return this;
 		}
