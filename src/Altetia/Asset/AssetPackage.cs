@@ -16,7 +16,7 @@ namespace Altetia.Asset
 	{
 		// Static Stuff
 		public static float EXPIRY_TIME = 2.0f;
-		private const int LOG_CHANNEL = -98;
+		private const int LOG_CHANNEL = KLoggingGroups.GROUP_ASSET_MANAGER;
 		
 		// Package Variables
 		public float BytesLoaded;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Altetia.Asset;
+using Altetia.Data.Constants;
 using Altetia.Data.VO;
 using Altetia.Enum;
 using Altetia.UI;
@@ -81,7 +82,7 @@ namespace Altetia.Core
             // This is lower down as possible to init, but before we hit the layers that leverage log
             // and output because we always want to get the right level of output.
             Log.SetVerbosity(Log.LoggingLevel.INFO);
-            Log.VTrace("Internal Init", -99);
+            Log.VTrace("Internal Init", KLoggingGroups.GROUP_APP_STARTUP);
 
             InitLogging();
             // Statics must come before the platform step, because the platform step compares the
@@ -92,7 +93,7 @@ namespace Altetia.Core
 
         protected virtual void Init()
         {
-            Log.VTrace("Init", -99);
+            Log.VTrace("Init", KLoggingGroups.GROUP_APP_STARTUP);
 
             InitTweenEngine();
             // The size fallback depends on sz_AssetSize, so InitPlatform must already have run.
@@ -102,12 +103,12 @@ namespace Altetia.Core
 
         protected virtual void InitLogging()
         {
-            Log.VTrace("Init Logging", -99);
+            Log.VTrace("Init Logging", KLoggingGroups.GROUP_APP_STARTUP);
         }
 
         protected virtual void InitStatics()
         {
-            Log.VTrace("Init Statics", -99);
+            Log.VTrace("Init Statics", KLoggingGroups.GROUP_APP_STARTUP);
 
             // The thresholds are in pixels on the longer screen side. A subclass can override this
             // method to change them.
@@ -117,7 +118,7 @@ namespace Altetia.Core
 
         protected virtual void InitPlatform()
         {
-            Log.VTrace("Init Platform", -99);
+            Log.VTrace("Init Platform", KLoggingGroups.GROUP_APP_STARTUP);
 
             // The longer side is used, so orientation does not change the chosen size. For
             // example, 1024x768 gives 1024, which is at least 768 and below 1536, so the result is
@@ -140,20 +141,20 @@ namespace Altetia.Core
                 sz_AssetSize                = AssetSizeEnum.SIZE_4X;
             }
 
-            Log.ITrace("Screen Dimensions are Width: " + Screen.width + " Height: " + Screen.height, -99);
-            Log.ITrace("Current Platform is " + sz_AssetSize, -99);
+            Log.ITrace("Screen Dimensions are Width: " + Screen.width + " Height: " + Screen.height, KLoggingGroups.GROUP_APP_STARTUP);
+            Log.ITrace("Current Platform is " + sz_AssetSize, KLoggingGroups.GROUP_APP_STARTUP);
         }
 
         protected virtual void InitTweenEngine()
         {
-            Log.VTrace("Init Tween Engine", -99);
+            Log.VTrace("Init Tween Engine", KLoggingGroups.GROUP_APP_STARTUP);
 
             Holoville.HOTween.HOTween.Init(true, false, false);
         }
 
         protected virtual void InitAssetSizeFallback()
         {
-            Log.VTrace("Init Asset Size Fallback", -99);
+            Log.VTrace("Init Asset Size Fallback", KLoggingGroups.GROUP_APP_STARTUP);
 
             // Each size looks in its own folder first and falls back to SizeCommon.
             if (sz_AssetSize == AssetSizeEnum.SIZE_1X)
@@ -172,7 +173,7 @@ namespace Altetia.Core
 
         protected void InitAssetManager()
         {
-            Log.VTrace("Init Asset Manager", -99);
+            Log.VTrace("Init Asset Manager", KLoggingGroups.GROUP_APP_STARTUP);
             
             AssetManager assetManager = AssetManager.Instance;
 
@@ -184,7 +185,7 @@ namespace Altetia.Core
 
         private void HandleOnCachingPrepped(object _sender, System.EventArgs _e)
         {
-            Log.VTrace("Caching is now prepped", -99);
+            Log.VTrace("Caching is now prepped", KLoggingGroups.GROUP_APP_STARTUP);
 
             //at this point we know AssetManager is Ready for anything we throw at it, but nothing
             //has been loaded yet, because we need to execute other actions: (1) load our manifests (2) Our Internal lib mainly
@@ -235,7 +236,7 @@ namespace Altetia.Core
         {
             sz_hasFocus = hasFocus;
 
-            Log.ITrace("App Focus Status Changed, Has Focus? " + sz_hasFocus, -97);
+            Log.ITrace("App Focus Status Changed, Has Focus? " + sz_hasFocus, KLoggingGroups.GROUP_LIFE_CYCLE);
 
             if (hasFocus)
             {
@@ -251,7 +252,7 @@ namespace Altetia.Core
         {
             sz_isPaused = isPaused;
 
-            Log.ITrace("App Pause Status Changed, Is Paused? " + sz_isPaused, -97);
+            Log.ITrace("App Pause Status Changed, Is Paused? " + sz_isPaused, KLoggingGroups.GROUP_LIFE_CYCLE);
 
             if (isPaused)
             {
@@ -265,7 +266,7 @@ namespace Altetia.Core
 
         public void OnApplicationQuit()
         {
-            Log.ITrace("App Is Now Quitting", -97);
+            Log.ITrace("App Is Now Quitting", KLoggingGroups.GROUP_LIFE_CYCLE);
 
             sz_isQuitting = true;
             EventUtil.NotifyEvent(OnAppQuitting, this);

@@ -1,4 +1,5 @@
 using System;
+using Altetia.Data.Constants;
 using Altetia.Util;
 using UnityEngine;
 
@@ -37,7 +38,7 @@ namespace Altetia.Core
                 }
                 catch (Exception e)
                 {
-                    Log.ETrace("No Scene with name " + ApplicationSceneName + " exists! Please set the applicationSceneName correctly or add your scene to the Build Settings. " + e.ToString(), -100);
+                    Log.ETrace("No Scene with name " + ApplicationSceneName + " exists! Please set the applicationSceneName correctly or add your scene to the Build Settings. " + e.ToString(), KLoggingGroups.GROUP_DEFAULT);
                 }
             }
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Altetia.Data.Constants;
 using Altetia.Data.Enums;
 using Altetia.Core;
 using Altetia.Util;
@@ -90,7 +91,7 @@ namespace Altetia.Display
             // Returns Vector3.zero when CreateAnchors has not run, instead of throwing.
             if(!m_Anchors.ContainsKey(_anchor))
             {
-                Log.ETrace("Tried to get Anchor with " + _anchor + " but none exists. Did you call CameraAnchorManager.Instance.CreateAnchors?", -93);
+                Log.ETrace("Tried to get Anchor with " + _anchor + " but none exists. Did you call CameraAnchorManager.Instance.CreateAnchors?", KLoggingGroups.GROUP_DISPLAY);
                 return Vector3.zero;
             }
 

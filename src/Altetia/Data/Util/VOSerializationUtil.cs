@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Altetia.MiniJSON;
 
 using Altetia.Core;
+using Altetia.Data.Constants;
 using Altetia.Util;
 
 namespace Altetia.Data.Util
@@ -194,7 +195,7 @@ namespace Altetia.Data.Util
             }
             else
             {
-                Log.WTrace("Tried to deserialize element with key " + _key + " but it does not exist in the dictionary.", -94);
+                Log.WTrace("Tried to deserialize element with key " + _key + " but it does not exist in the dictionary.", KLoggingGroups.GROUP_SERIALIZATION);
                 return default(T);
             }
         }
