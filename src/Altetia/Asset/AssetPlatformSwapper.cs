@@ -100,8 +100,7 @@ namespace Altetia.Asset
 			else if (this.Type == AssetType.TEXTURE)
 			{
 				// The texture is a shared managed asset. It is released when its package unloads.
-				Texture tex = this.m_AssetManager.GetManagedAsset<Texture>(this.m_AssetKey);
-				this.m_Material.mainTexture = tex;
+				this.m_Material.mainTexture = this.m_AssetManager.GetManagedAsset<Texture>(this.m_AssetKey);
 			}
 		}
 		

@@ -189,11 +189,10 @@ namespace Altetia.Core
 
             //at this point we know AssetManager is Ready for anything we throw at it, but nothing
             //has been loaded yet, because we need to execute other actions: (1) load our manifests (2) Our Internal lib mainly
-            AssetManager assetManager = AssetManager.Instance;
             
             // Unsubscribing here means a later caching-prepped event cannot load the libraries a
             // second time.
-            assetManager.OnCachingPrepped -= HandleOnCachingPrepped;
+            AssetManager.Instance.OnCachingPrepped -= HandleOnCachingPrepped;
             
             //load the default main manifest provided by the framework that points to other manifests
             ManifestsVO manifestsVO = AssetManager.Instance.LoadDefaultManifestsVO();
