@@ -321,17 +321,17 @@ namespace Altetia.Asset
 		{
 			// Wraps the single key so it follows the same lookup and throw rules as the list
 			// overload.
-			List<string> l = new List<string>();
-			l.Add(_assetLibraryKey);
-			return LoadLibraries(l, _mergeRule);
+			List<string> keys = new List<string>();
+			keys.Add(_assetLibraryKey);
+			return LoadLibraries(keys, _mergeRule);
 		}
 
 		// load an AssetLibrary from an AssetLibraryVO
 		public AssetLibraryLoader LoadLibrary(AssetLibraryVO _assetLibraryVO, AssetVOMergeEnum _mergeRule = AssetVOMergeEnum.ERROR)
 		{
-			List<AssetLibraryVO> l = new List<AssetLibraryVO>();
-			l.Add(_assetLibraryVO);
-			return LoadLibraries(l, _mergeRule);
+			List<AssetLibraryVO> vos = new List<AssetLibraryVO>();
+			vos.Add(_assetLibraryVO);
+			return LoadLibraries(vos, _mergeRule);
 		}
 
 		// load AssetLibraries from registered Library Keys. If a key hasn't been registered with AssetManager.AddAssetLibraryVO, there will be an exception
