@@ -291,7 +291,7 @@ namespace ValreRio.ValdaLor.Game
 
 			if(gesture.Fingers.Count <2 )
 			{            
-				Ray ray = CameraUtil.GetARCamara().ScreenPointToRay(gesture.Position);
+				Ray ray = CameraUtil.GetARCamera().ScreenPointToRay(gesture.Position);
 				RaycastHit hit;
 			
 				if (Physics.Raycast(ray, out hit, 100.0f, gameInputMask))
@@ -347,7 +347,7 @@ namespace ValreRio.ValdaLor.Game
 
             if(Input.GetMouseButtonDown(0))
             {          
-                Ray rayTap = CameraUtil.GetARCamara().ScreenPointToRay(Input.mousePosition);
+                Ray rayTap = CameraUtil.GetARCamera().ScreenPointToRay(Input.mousePosition);
                 RaycastHit hitTap;
             
                 if (Physics.Raycast(rayTap, out hitTap, 100.0f, gameInputMask))

@@ -290,7 +290,7 @@ namespace ValreRio.ValdaLor.Game {
 
 			if( mouseDown ) {
 
-				Ray touch = Utils.CameraUtil.GetARCamara().ScreenPointToRay( Input.mousePosition );
+				Ray touch = Utils.CameraUtil.GetARCamera().ScreenPointToRay( Input.mousePosition );
 				Ray uitouch = Utils.CameraUtil.GetTwoDCamera().ScreenPointToRay( Input.mousePosition );
 
 				RaycastHit contact;

@@ -36,7 +36,7 @@ namespace ValreRio.ValdaLor.Utils
 			instance = this;
 		}
 
-		public static Camera GetARCamara()
+		public static Camera GetARCamera()
 		{
 			return instance.arCamera;
 		}
