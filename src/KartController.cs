@@ -92,10 +92,10 @@ public class KartController : MonoBehaviour
 
 		MusicLibrary.instance.PlayLoopedSFX(kartIdle);
 
-		AppData.OnGameEnabled += HandlOnGameEnabled;
-		AppData.OnGameDisabled += HandlOnGameDisabled;
+		AppData.OnGameEnabled += HandleOnGameEnabled;
+		AppData.OnGameDisabled += HandleOnGameDisabled;
 		AppData.OnKartEnable += HandleOnKartEnabled;
-		AppData.OnKartDisable += HandlOnKartDisabled;
+		AppData.OnKartDisable += HandleOnKartDisabled;
 		AppData.OnDestroyActiveGame += HandleOnDestroyActiveGame;
 	}
 
@@ -104,11 +104,11 @@ public class KartController : MonoBehaviour
 		Destroy();
 	}
 
-	void HandlOnGameEnabled()
+	void HandleOnGameEnabled()
 	{
 	}
 
-	void HandlOnGameDisabled()
+	void HandleOnGameDisabled()
 	{
 		MusicLibrary.instance.StopCurrentLoopedSFX();
 	}
@@ -265,7 +265,7 @@ public class KartController : MonoBehaviour
 		currentKartSpeed = 0f;
 	}
 
-	void HandlOnKartDisabled()
+	void HandleOnKartDisabled()
 	{
 		isActive = false;
 		mouseDown = false;
@@ -281,10 +281,10 @@ public class KartController : MonoBehaviour
 
 		MusicLibrary.instance.StopCurrentLoopedSFX();
 
-		AppData.OnGameEnabled -= HandlOnGameEnabled;
-		AppData.OnGameDisabled -= HandlOnGameDisabled;
+		AppData.OnGameEnabled -= HandleOnGameEnabled;
+		AppData.OnGameDisabled -= HandleOnGameDisabled;
 		AppData.OnKartEnable -= HandleOnKartEnabled;
-		AppData.OnKartDisable -= HandlOnKartDisabled;
+		AppData.OnKartDisable -= HandleOnKartDisabled;
 		AppData.OnDestroyActiveGame -= HandleOnDestroyActiveGame;
 
 		sceneRoot = null;

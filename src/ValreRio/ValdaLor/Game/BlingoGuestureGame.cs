@@ -44,9 +44,9 @@ public class BlingoGuestureGame : GuestureGame {
 	
 	#region Gesture Handlers
 
-	protected override void HandlOnTapGesture(TapGesture g) {
+	protected override void HandleOnTapGesture(TapGesture g) {
 		if(isPlayingAnimation || isDestroyed) return;
-		base.HandlOnTapGesture(g);
+		base.HandleOnTapGesture(g);
 	}
 	
 	protected override void HandleSwipeDownGesture(SwipeGesture g) {

@@ -171,7 +171,7 @@ namespace ValreRio.ValdaLor.Game
 			}
 		}
 
-		protected virtual void HandlOnTapGesture(TapGesture g)
+		protected virtual void HandleOnTapGesture(TapGesture g)
 		{
 			if(isPlayingAnimation || isDestroyed) return;
 
@@ -455,7 +455,7 @@ namespace ValreRio.ValdaLor.Game
 		protected virtual void AddListeners()
 		{
 			if(isDestroyed) return;
-			GestureRecognizers.instance.TapRecognizer.OnGesture += HandlOnTapGesture;
+			GestureRecognizers.instance.TapRecognizer.OnGesture += HandleOnTapGesture;
 			GestureRecognizers.instance.SwipeRecognizer.OnGesture += HandleOnSwipeGesture;
 			GestureRecognizers.instance.DragRecognizer.OnGesture += HandleOnDragGesture;
 			AppData.OnReCapture += HandleOnRecapture;
@@ -463,7 +463,7 @@ namespace ValreRio.ValdaLor.Game
 
 		protected virtual void RemoveListeners()
 		{
-			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandlOnTapGesture;
+			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandleOnTapGesture;
 			GestureRecognizers.instance.SwipeRecognizer.OnGesture -= HandleOnSwipeGesture;
 			GestureRecognizers.instance.DragRecognizer.OnGesture -= HandleOnDragGesture;
 			AppData.OnReCapture -= HandleOnRecapture;
@@ -484,7 +484,7 @@ namespace ValreRio.ValdaLor.Game
 			}
 			characterAnimation.Stop();
 
-			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandlOnTapGesture;
+			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandleOnTapGesture;
 			GestureRecognizers.instance.SwipeRecognizer.OnGesture -= HandleOnSwipeGesture;
 			GestureRecognizers.instance.DragRecognizer.OnGesture -= HandleOnDragGesture;
 			AppData.OnReCapture -= HandleOnRecapture;

@@ -33,7 +33,7 @@ namespace ValreRio.ValdaLor.Game
 
 			AppData.OnGameEnabled += HandleOnGameEnabled;
 			AppData.OnGameDisabled += HandleOnGameDisabled;
-			AppData.OnDestroyActiveGame += HandlOnDestroyActiveGame;
+			AppData.OnDestroyActiveGame += HandleOnDestroyActiveGame;
 
 			StartAnimation();
 		}
@@ -76,13 +76,13 @@ namespace ValreRio.ValdaLor.Game
 			StopAnimation();
 		}
 
-		private void HandlOnDestroyActiveGame()
+		private void HandleOnDestroyActiveGame()
 		{
 			StopAnimation();
 
 			AppData.OnGameEnabled -= HandleOnGameEnabled;
 			AppData.OnGameDisabled -= HandleOnGameDisabled;
-			AppData.OnDestroyActiveGame -= HandlOnDestroyActiveGame;
+			AppData.OnDestroyActiveGame -= HandleOnDestroyActiveGame;
 		}
 
 		private void StopAnimation()

@@ -46,7 +46,7 @@ namespace ValreRio.ValdaLor.Game
 		/// <summary>
 		/// Taps and swipes are deliberately swallowed here rather than passed to the base game.
 		/// </summary>
-		protected override void HandlOnTapGesture (TapGesture g)
+		protected override void HandleOnTapGesture (TapGesture g)
 		{
 
 		}

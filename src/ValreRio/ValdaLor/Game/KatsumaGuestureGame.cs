@@ -41,7 +41,7 @@ namespace ValreRio.ValdaLor.Game
 			HandleOnShowInstructions();
 		}
 
-		protected override void HandlOnTapGesture (TapGesture g)
+		protected override void HandleOnTapGesture (TapGesture g)
 		{
 			// Gestures are dropped while an animation plays or after destroy.
 			if(isPlayingAnimation || isDestroyed)
@@ -49,7 +49,7 @@ namespace ValreRio.ValdaLor.Game
 				return;
 			}
 
-			base.HandlOnTapGesture(g);
+			base.HandleOnTapGesture(g);
 		}
 
 		protected override void HandleSwipeDownGesture (SwipeGesture g)
