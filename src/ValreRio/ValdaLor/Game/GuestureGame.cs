@@ -127,14 +127,14 @@ namespace ValreRio.ValdaLor.Game
 
 			EnableGame();
 
-			Texture wriggleyTexture = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
+			Texture markerTexture = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
 
 			// Passing true includes inactive children. Every renderer gets the captured marker
 			// texture, including ones under objects switched off at the time.
-			Renderer[] rockMeshes = characterGO.GetComponentsInChildren<Renderer>(true);
-			foreach(Renderer rockMesh in rockMeshes)
+			Renderer[] characterRenderers = characterGO.GetComponentsInChildren<Renderer>(true);
+			foreach(Renderer characterRenderer in characterRenderers)
 			{
-				rockMesh.material.mainTexture = wriggleyTexture;
+				characterRenderer.material.mainTexture = markerTexture;
 			}
 		}
 
