@@ -2,7 +2,7 @@ using UnityEngine;
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Utils;
-using HoloTween = Holoville.HOTween.HOTween;
+using Holoville.HOTween;
 
 /// <summary>
 /// Drives the kart towards posCube while the screen is held, keeps it on the floor and bounces it
@@ -241,7 +241,7 @@ public class KartController : MonoBehaviour
 				MusicLibrary.instance.PlaySFX(wallCollision);
 			}
 
-			HoloTween.To(this.transform, travelSpeed,
+			HOTween.To(this.transform, travelSpeed,
 			             new Holoville.HOTween.TweenParms()
 			             .Prop("position", new Holoville.HOTween.Plugins.PlugVector3Path(path, Holoville.HOTween.PathType.Curved))
 			             .Ease(Holoville.HOTween.EaseType.EaseOutBounce)
@@ -277,7 +277,7 @@ public class KartController : MonoBehaviour
 		isDestroyed = true;
 
 		// The bounce tween is killed first so its callback cannot reactivate a destroyed kart.
-		HoloTween.Kill(this.transform);
+		HOTween.Kill(this.transform);
 
 		MusicLibrary.instance.StopCurrentLoopedSFX();
 

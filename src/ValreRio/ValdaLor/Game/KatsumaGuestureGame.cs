@@ -5,7 +5,7 @@ using ValreRio.ValdaLor.UI.Modal;
 using ValreRio.ValdaLor.Utils;
 using Altetia.UI;
 using Altetia.Events;
-using HoloTween = Holoville.HOTween.HOTween;
+using Holoville.HOTween;
 
 namespace ValreRio.ValdaLor.Game
 {
