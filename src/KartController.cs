@@ -202,12 +202,12 @@ public class KartController : MonoBehaviour
 		this.transform.LookAt(rootTransform.TransformPoint(new Vector3(posCube.transform.localPosition.x, this.transform.localPosition.y, posCube.transform.localPosition.z)));
 		
 		//CHECKING FOR COLLISIONS
-		float rightCollisionDist = 1f;
+		float boundaryCollisionDist = 1f;
 		float rampSideCollisionDist = 0.8f;
 
 		// Walls are checked 1 unit ahead and ramp sides 0.8 units ahead, from both bumpers.
-		if(!Physics.Raycast(rightForwardRay, out floorHit, rightCollisionDist, boundaryCollisionLayer) && 
-		   !Physics.Raycast(leftForwardRay, out floorHit, rightCollisionDist, boundaryCollisionLayer)&&
+		if(!Physics.Raycast(rightForwardRay, out floorHit, boundaryCollisionDist, boundaryCollisionLayer) && 
+		   !Physics.Raycast(leftForwardRay, out floorHit, boundaryCollisionDist, boundaryCollisionLayer)&&
 		   !Physics.Raycast(rightForwardRay, out floorHit, rampSideCollisionDist, rampSideCollisionLayer) && 
 		   !Physics.Raycast(leftForwardRay, out floorHit, rampSideCollisionDist, rampSideCollisionLayer))
 		{
@@ -233,7 +233,7 @@ public class KartController : MonoBehaviour
 			currentKartSpeed = 0;
 
 			// At full power the bounce lasts 0.2 seconds.
-			float travelSpeed = 0.4f * power;
+			float bounceDuration = 0.4f * power;
 			
 			//SOUND FX
 			if(power > 0.1f)
@@ -241,7 +241,7 @@ public class KartController : MonoBehaviour
 				MusicLibrary.instance.PlaySFX(wallCollision);
 			}
 
-			HOTween.To(this.transform, travelSpeed,
+			HOTween.To(this.transform, bounceDuration,
 			             new Holoville.HOTween.TweenParms()
 			             .Prop("position", new Holoville.HOTween.Plugins.PlugVector3Path(path, Holoville.HOTween.PathType.Curved))
 			             .Ease(Holoville.HOTween.EaseType.EaseOutBounce)

@@ -54,9 +54,9 @@ namespace ValreRio.ValdaLor.Game
 		{
 			// This holds an angle in degrees, not a dot product. A jump needs the kart within 50
 			// degrees of the ramp's forward direction.
-			float dotP = Vector3.Angle(kartTransform.forward, transform.forward);
+			float angle = Vector3.Angle(kartTransform.forward, transform.forward);
 
-			if( dotP < 50)
+			if( angle < 50)
 			{
 				isJumping = true;
 
