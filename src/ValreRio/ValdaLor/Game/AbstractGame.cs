@@ -106,10 +106,10 @@ public class AbstractGame:MonoBehaviour {
 		}
 		// A delay of 0.25 s after activating; pinch is attached only when the tween finishes, so
 		// no pinch arrives mid-grow, and only if the game is still enabled then.
-		playInCallID = UpdateUtil.CallLaterSeconds(0.25f, PlayInEnumerator);
+		playInCallID = UpdateUtil.CallLaterSeconds(0.25f, StartPlayInTween);
 	}
 
-	private void PlayInEnumerator() {
+	private void StartPlayInTween() {
 		if(isDestroyed) return;
 		
 		// Kills any running tween on the root so two scale tweens never compete.
@@ -152,7 +152,7 @@ public class AbstractGame:MonoBehaviour {
 
 		Debug.Log("AbstractGame::Destroy()");
 
-		// Cancels a pending grow-in so PlayInEnumerator never runs against a nulled sceneRoot.
+		// Cancels a pending grow-in so StartPlayInTween never runs against a nulled sceneRoot.
 		if (playInCallID > 0) {
 			UpdateUtil.CancelCall(playInCallID);
 			playInCallID = 0;

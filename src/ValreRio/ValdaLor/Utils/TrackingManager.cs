@@ -12,7 +12,7 @@ namespace ValreRio.ValdaLor.Utils
 	/// </summary>
 	public class TrackingManager
 	{
-		private static TrackingManager sz_Instance;
+		private static TrackingManager s_Instance;
 
 		private Dictionary<string, float> m_TimedEventStarts = new Dictionary<string, float>();
 
@@ -20,11 +20,11 @@ namespace ValreRio.ValdaLor.Utils
 		{
 			get
 			{
-				if (sz_Instance == null)
+				if (s_Instance == null)
 				{
-					sz_Instance = new TrackingManager();
+					s_Instance = new TrackingManager();
 				}
-				return sz_Instance;
+				return s_Instance;
 			}
 		}
 
