@@ -2,7 +2,7 @@ using UnityEngine;
 using ValreRio.ValdaLor.Data.Content;
 using ValreRio.ValdaLor.Data;
 using ValreRio.ValdaLor.Utils;
-using HoloTween = Holoville.HOTween.HOTween;
+using Holoville.HOTween;
 
 /// <summary>
 /// Drives the kart towards posCube while the screen is held, keeps it on the floor and bounces it
@@ -92,10 +92,10 @@ public class KartController : MonoBehaviour
 
 		MusicLibrary.instance.PlayLoopedSFX(kartIdle);
 
-		AppData.OnGameEnabled += HandlOnGameEnabled;
-		AppData.OnGameDisabled += HandlOnGameDisabled;
+		AppData.OnGameEnabled += HandleOnGameEnabled;
+		AppData.OnGameDisabled += HandleOnGameDisabled;
 		AppData.OnKartEnable += HandleOnKartEnabled;
-		AppData.OnKartDisable += HandlOnKartDisabled;
+		AppData.OnKartDisable += HandleOnKartDisabled;
 		AppData.OnDestroyActiveGame += HandleOnDestroyActiveGame;
 	}
 
@@ -104,11 +104,11 @@ public class KartController : MonoBehaviour
 		Destroy();
 	}
 
-	void HandlOnGameEnabled()
+	void HandleOnGameEnabled()
 	{
 	}
 
-	void HandlOnGameDisabled()
+	void HandleOnGameDisabled()
 	{
 		MusicLibrary.instance.StopCurrentLoopedSFX();
 	}
@@ -202,12 +202,12 @@ public class KartController : MonoBehaviour
 		this.transform.LookAt(rootTransform.TransformPoint(new Vector3(posCube.transform.localPosition.x, this.transform.localPosition.y, posCube.transform.localPosition.z)));
 		
 		//CHECKING FOR COLLISIONS
-		float rightCollisionDist = 1f;
+		float boundaryCollisionDist = 1f;
 		float rampSideCollisionDist = 0.8f;
 
 		// Walls are checked 1 unit ahead and ramp sides 0.8 units ahead, from both bumpers.
-		if(!Physics.Raycast(rightForwardRay, out floorHit, rightCollisionDist, boundaryCollisionLayer) && 
-		   !Physics.Raycast(leftForwardRay, out floorHit, rightCollisionDist, boundaryCollisionLayer)&&
+		if(!Physics.Raycast(rightForwardRay, out floorHit, boundaryCollisionDist, boundaryCollisionLayer) && 
+		   !Physics.Raycast(leftForwardRay, out floorHit, boundaryCollisionDist, boundaryCollisionLayer)&&
 		   !Physics.Raycast(rightForwardRay, out floorHit, rampSideCollisionDist, rampSideCollisionLayer) && 
 		   !Physics.Raycast(leftForwardRay, out floorHit, rampSideCollisionDist, rampSideCollisionLayer))
 		{
@@ -233,7 +233,7 @@ public class KartController : MonoBehaviour
 			currentKartSpeed = 0;
 
 			// At full power the bounce lasts 0.2 seconds.
-			float travelSpeed = 0.4f * power;
+			float bounceDuration = 0.4f * power;
 			
 			//SOUND FX
 			if(power > 0.1f)
@@ -241,7 +241,7 @@ public class KartController : MonoBehaviour
 				MusicLibrary.instance.PlaySFX(wallCollision);
 			}
 
-			HoloTween.To(this.transform, travelSpeed,
+			HOTween.To(this.transform, bounceDuration,
 			             new Holoville.HOTween.TweenParms()
 			             .Prop("position", new Holoville.HOTween.Plugins.PlugVector3Path(path, Holoville.HOTween.PathType.Curved))
 			             .Ease(Holoville.HOTween.EaseType.EaseOutBounce)
@@ -265,7 +265,7 @@ public class KartController : MonoBehaviour
 		currentKartSpeed = 0f;
 	}
 
-	void HandlOnKartDisabled()
+	void HandleOnKartDisabled()
 	{
 		isActive = false;
 		mouseDown = false;
@@ -277,14 +277,14 @@ public class KartController : MonoBehaviour
 		isDestroyed = true;
 
 		// The bounce tween is killed first so its callback cannot reactivate a destroyed kart.
-		HoloTween.Kill(this.transform);
+		HOTween.Kill(this.transform);
 
 		MusicLibrary.instance.StopCurrentLoopedSFX();
 
-		AppData.OnGameEnabled -= HandlOnGameEnabled;
-		AppData.OnGameDisabled -= HandlOnGameDisabled;
+		AppData.OnGameEnabled -= HandleOnGameEnabled;
+		AppData.OnGameDisabled -= HandleOnGameDisabled;
 		AppData.OnKartEnable -= HandleOnKartEnabled;
-		AppData.OnKartDisable -= HandlOnKartDisabled;
+		AppData.OnKartDisable -= HandleOnKartDisabled;
 		AppData.OnDestroyActiveGame -= HandleOnDestroyActiveGame;
 
 		sceneRoot = null;

@@ -127,14 +127,14 @@ namespace ValreRio.ValdaLor.Game
 
 			EnableGame();
 
-			Texture wriggleyTexture = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
+			Texture markerTexture = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
 
 			// Passing true includes inactive children. Every renderer gets the captured marker
 			// texture, including ones under objects switched off at the time.
-			Renderer[] rockMeshes = characterGO.GetComponentsInChildren<Renderer>(true);
-			foreach(Renderer rockMesh in rockMeshes)
+			Renderer[] characterRenderers = characterGO.GetComponentsInChildren<Renderer>(true);
+			foreach(Renderer characterRenderer in characterRenderers)
 			{
-				rockMesh.material.mainTexture = wriggleyTexture;
+				characterRenderer.material.mainTexture = markerTexture;
 			}
 		}
 
@@ -171,7 +171,7 @@ namespace ValreRio.ValdaLor.Game
 			}
 		}
 
-		protected virtual void HandlOnTapGesture(TapGesture g)
+		protected virtual void HandleOnTapGesture(TapGesture g)
 		{
 			if(isPlayingAnimation || isDestroyed) return;
 
@@ -291,7 +291,7 @@ namespace ValreRio.ValdaLor.Game
 
 			if(gesture.Fingers.Count <2 )
 			{            
-				Ray ray = CameraUtil.GetARCamara().ScreenPointToRay(gesture.Position);
+				Ray ray = CameraUtil.GetARCamera().ScreenPointToRay(gesture.Position);
 				RaycastHit hit;
 			
 				if (Physics.Raycast(ray, out hit, 100.0f, gameInputMask))
@@ -347,7 +347,7 @@ namespace ValreRio.ValdaLor.Game
 
             if(Input.GetMouseButtonDown(0))
             {          
-                Ray rayTap = CameraUtil.GetARCamara().ScreenPointToRay(Input.mousePosition);
+                Ray rayTap = CameraUtil.GetARCamera().ScreenPointToRay(Input.mousePosition);
                 RaycastHit hitTap;
             
                 if (Physics.Raycast(rayTap, out hitTap, 100.0f, gameInputMask))
@@ -455,7 +455,7 @@ namespace ValreRio.ValdaLor.Game
 		protected virtual void AddListeners()
 		{
 			if(isDestroyed) return;
-			GestureRecognizers.instance.TapRecognizer.OnGesture += HandlOnTapGesture;
+			GestureRecognizers.instance.TapRecognizer.OnGesture += HandleOnTapGesture;
 			GestureRecognizers.instance.SwipeRecognizer.OnGesture += HandleOnSwipeGesture;
 			GestureRecognizers.instance.DragRecognizer.OnGesture += HandleOnDragGesture;
 			AppData.OnReCapture += HandleOnRecapture;
@@ -463,7 +463,7 @@ namespace ValreRio.ValdaLor.Game
 
 		protected virtual void RemoveListeners()
 		{
-			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandlOnTapGesture;
+			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandleOnTapGesture;
 			GestureRecognizers.instance.SwipeRecognizer.OnGesture -= HandleOnSwipeGesture;
 			GestureRecognizers.instance.DragRecognizer.OnGesture -= HandleOnDragGesture;
 			AppData.OnReCapture -= HandleOnRecapture;
@@ -484,7 +484,7 @@ namespace ValreRio.ValdaLor.Game
 			}
 			characterAnimation.Stop();
 
-			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandlOnTapGesture;
+			GestureRecognizers.instance.TapRecognizer.OnGesture -= HandleOnTapGesture;
 			GestureRecognizers.instance.SwipeRecognizer.OnGesture -= HandleOnSwipeGesture;
 			GestureRecognizers.instance.DragRecognizer.OnGesture -= HandleOnDragGesture;
 			AppData.OnReCapture -= HandleOnRecapture;

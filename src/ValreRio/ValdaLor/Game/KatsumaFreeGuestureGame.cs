@@ -5,7 +5,7 @@ using ValreRio.ValdaLor.UI.Modal;
 using ValreRio.ValdaLor.Utils;
 using Altetia.UI;
 using Altetia.Events;
-using HoloTween = Holoville.HOTween.HOTween;
+using Holoville.HOTween;
 
 namespace ValreRio.ValdaLor.Game
 {
@@ -46,7 +46,7 @@ namespace ValreRio.ValdaLor.Game
 		/// <summary>
 		/// Taps and swipes are deliberately swallowed here rather than passed to the base game.
 		/// </summary>
-		protected override void HandlOnTapGesture (TapGesture g)
+		protected override void HandleOnTapGesture (TapGesture g)
 		{
 
 		}
