@@ -52,8 +52,7 @@ namespace ValreRio.ValdaLor.Game
 
 		private void TriggerJump(Transform kartTransform)
 		{
-			// This holds an angle in degrees, not a dot product. A jump needs the kart within 50
-			// degrees of the ramp's forward direction.
+			// A jump needs the kart within 50 degrees of the ramp's forward direction.
 			float angle = Vector3.Angle(kartTransform.forward, transform.forward);
 
 			if( angle < 50)

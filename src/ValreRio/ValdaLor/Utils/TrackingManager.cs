@@ -12,7 +12,7 @@ namespace ValreRio.ValdaLor.Utils
 	/// </summary>
 	public class TrackingManager
 	{
-		private static TrackingManager s_Instance;
+		private static TrackingManager sz_Instance;
 
 		private Dictionary<string, float> m_TimedEventStarts = new Dictionary<string, float>();
 
@@ -20,11 +20,11 @@ namespace ValreRio.ValdaLor.Utils
 		{
 			get
 			{
-				if (s_Instance == null)
+				if (sz_Instance == null)
 				{
-					s_Instance = new TrackingManager();
+					sz_Instance = new TrackingManager();
 				}
-				return s_Instance;
+				return sz_Instance;
 			}
 		}
 
