@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Altetia.Util;
 using Altetia.Events;
+using Altetia.Data.Constants;
 
 namespace Altetia.Interaction
 {
@@ -316,7 +317,7 @@ namespace Altetia.Interaction
                     return wrapper.Cam;
                 }
             }
-            Log.ETrace("No Camera could be found for Interactive Object " + _o.CachedGameObject.name, -96);
+            Log.ETrace("No Camera could be found for Interactive Object " + _o.CachedGameObject.name, KLoggingGroups.GROUP_INTERACTION_MANAGER);
             return null;
         }
 

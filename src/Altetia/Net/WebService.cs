@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Altetia.Core;
 using Altetia.Util;
+using Altetia.Data.Constants;
 using UnityEngine;
 
 namespace Altetia.Net
@@ -201,14 +202,14 @@ namespace Altetia.Net
                     }
                     internalUrl = internalUrl.Substring(0, internalUrl.Length - 1);
                     
-                    Log.VTrace("Actually Calling " + internalUrl + " with GET", -95);
+                    Log.VTrace("Actually Calling " + internalUrl + " with GET", KLoggingGroups.GROUP_WEB_SERVICES);
                     
                     // No post data makes this a GET that carries the headers.
                     m_Request = new WWW(internalUrl, null, m_Headers);
                 }
                 else if (Method == WebMethod.POST)
                 {
-                    Log.VTrace("Actually Calling " + internalUrl + " with POST", -95);
+                    Log.VTrace("Actually Calling " + internalUrl + " with POST", KLoggingGroups.GROUP_WEB_SERVICES);
                     // The body comes from GetParamsBytes, which returns null in this base class,
                     // and m_Params is not sent in a POST.
                     m_Request = new WWW(internalUrl, GetParamsBytes(), m_Headers);
@@ -228,7 +229,7 @@ namespace Altetia.Net
                     // replaces m_Request.
                     if (m_ElapsedTime >= TimeoutThreshold)
                     {
-                        Log.VTrace("Timeout!", -95);
+                        Log.VTrace("Timeout!", KLoggingGroups.GROUP_WEB_SERVICES);
                         HasErrored = true;
                         ErrorReason = ERROR_REASON_TIMEOUT + " Attempt " + m_Attempts + "/" + MaxAttempts;
                         yield break;
@@ -238,7 +239,7 @@ namespace Altetia.Net
 
                 if (m_Request.error != null)
                 {
-                    Log.VTrace("Error! " + m_Request.error, -95);
+                    Log.VTrace("Error! " + m_Request.error, KLoggingGroups.GROUP_WEB_SERVICES);
                     HasErrored = true;
                     ErrorReason = m_Request.error + " Attempt " + m_Attempts + "/" + MaxAttempts;
                     yield break;
@@ -246,12 +247,12 @@ namespace Altetia.Net
             }
             else if(ResponseOverrideBehaviour == OverrideBehaviour.FORCE_SUCCESS)
             {
-                Log.WTrace("Service " + this + " is being forced to success. Is this intended?", -100);
+                Log.WTrace("Service " + this + " is being forced to success. Is this intended?", KLoggingGroups.GROUP_DEFAULT);
                 PrepOverriddenSuccessResponseData();
             }
             else if(ResponseOverrideBehaviour == OverrideBehaviour.FORCE_FAILURE)
             {
-                Log.WTrace("Service " + this + " is being forced to failure. Is this intended?", -100);
+                Log.WTrace("Service " + this + " is being forced to failure. Is this intended?", KLoggingGroups.GROUP_DEFAULT);
                 PrepOverriddenFailureResponseData();
             }
         }
@@ -289,7 +290,7 @@ namespace Altetia.Net
             if (m_Attempts < MaxAttempts)
             {
                 m_Attempts++;
-                Log.VTrace("Errored but we still have retry attempts left. Attempt " + m_Attempts + "/" + MaxAttempts, -95);
+                Log.VTrace("Errored but we still have retry attempts left. Attempt " + m_Attempts + "/" + MaxAttempts, KLoggingGroups.GROUP_WEB_SERVICES);
                 CoroutineUtil.StartCoroutineFunction(CallFlow());
             }
             else

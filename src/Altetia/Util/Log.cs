@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Altetia.Data.Constants;
 
 namespace Altetia.Util
 {
@@ -37,7 +38,7 @@ namespace Altetia.Util
 			{
 				sz_LoggingGroups = new Dictionary<int, bool>();
 				// -100 is the default group of every trace method.
-				sz_LoggingGroups[-100] = true;
+				sz_LoggingGroups[KLoggingGroups.GROUP_DEFAULT] = true;
 				// The default INFO level hides VERBOSE and DEBUG.
 				sz_LoggingLevel = LoggingLevel.INFO;
 				DateTime timeStamp = DateTime.Now;
@@ -83,7 +84,7 @@ namespace Altetia.Util
 			}
 		}
 		
-		public static void VTrace(string message, int groupID = -100)
+		public static void VTrace(string message, int groupID = KLoggingGroups.GROUP_DEFAULT)
 		{
 			EnsureGroupExists(groupID);
 			
@@ -96,7 +97,7 @@ namespace Altetia.Util
 			}
 		}
 		
-		public static void DTrace(string message, int groupID = -100)
+		public static void DTrace(string message, int groupID = KLoggingGroups.GROUP_DEFAULT)
 		{
 			EnsureGroupExists(groupID);
 			
@@ -108,7 +109,7 @@ namespace Altetia.Util
 			}
 		}
 		
-		public static void ITrace(string message, int groupID = -100)
+		public static void ITrace(string message, int groupID = KLoggingGroups.GROUP_DEFAULT)
 		{
 			EnsureGroupExists(groupID);
 			
@@ -120,7 +121,7 @@ namespace Altetia.Util
 			}
 		}
 		
-		public static void WTrace(string message, int groupID = -100)
+		public static void WTrace(string message, int groupID = KLoggingGroups.GROUP_DEFAULT)
 		{
 			EnsureGroupExists(groupID);
 			
@@ -132,7 +133,7 @@ namespace Altetia.Util
 			}
 		}
 		
-		public static void ETrace(string message, int groupID = -100)
+		public static void ETrace(string message, int groupID = KLoggingGroups.GROUP_DEFAULT)
 		{
 			EnsureGroupExists(groupID);
 			
