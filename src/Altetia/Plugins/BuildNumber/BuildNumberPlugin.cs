@@ -10,7 +10,7 @@ namespace Altetia.Plugins.BuildNumber
 		public static string GetBuildNumber()
 		{
 			AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject activity = (AndroidJavaObject) jc.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
 			//instantiate the java native class
 			AndroidJavaClass jclass = new AndroidJavaClass("com.altetia.utils.AltetiaUtils");
