@@ -16,7 +16,7 @@ namespace Altetia.Util
 			// Then the named scene loads.
 			Transform[] rootObjects = GameObject.FindObjectsOfType <Transform>();
 			Transform root;
-			Transform myParent = this.transform;
+			Transform myTransform = this.transform;
 			int iIndex = 0;
 			int iLength = rootObjects.Length;
 
@@ -24,7 +24,7 @@ namespace Altetia.Util
 			{
 				root = rootObjects[iIndex];
 
-				if(root.parent == null && root != myParent)
+				if(root.parent == null && root != myTransform)
 				{
 					GameObject.Destroy(root.gameObject);
 				}
