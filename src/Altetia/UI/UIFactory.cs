@@ -11,9 +11,7 @@ namespace Altetia.UI {
 		/// </summary>
 		public static UILoader<T> Create<T>(string _assetKey, object _data = null) where T : AbstractUI
 		{	
-			UILoader<T> uiLoader = new UILoader<T>(_assetKey, _data);
-			
-			return uiLoader;
+			return new UILoader<T>(_assetKey, _data);
 		}
 
 		/// <summary>
@@ -22,9 +20,7 @@ namespace Altetia.UI {
 		/// </summary>
 		public static UILoader<AbstractUI> Create(string _assetKey, object _data = null)
 		{	
-			UILoader<AbstractUI> uiLoader = new UILoader<AbstractUI>(_assetKey, _data);
-			
-			return uiLoader;
+			return new UILoader<AbstractUI>(_assetKey, _data);
 		}
 	}
 }

@@ -8,8 +8,7 @@ namespace Altetia.Util
 		{
 			// Channels are truncated, not rounded, and alpha is dropped. For example, r=0.5 gives
 			// 127, "7F"; white gives "0xFFFFFF".
-			string hex = "0x" + ((int)(_color.r * 255)).ToString ("X2") + ((int)(_color.g * 255)).ToString ("X2") + ((int)(_color.b * 255)).ToString ("X2");
-			return hex;
+			return "0x" + ((int)(_color.r * 255)).ToString ("X2") + ((int)(_color.g * 255)).ToString ("X2") + ((int)(_color.b * 255)).ToString ("X2");
 		}
 
 		public static Color HexToColor(string _hex)
