@@ -57,7 +57,7 @@ namespace Altetia.Core
             get { return sz_isPaused; }
         }
 
-        public static bool IS_QUITING
+        public static bool IS_QUITTING
         {
             get { return sz_isQuitting; }
         }

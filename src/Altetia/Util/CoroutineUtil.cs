@@ -37,7 +37,7 @@ namespace Altetia.Util
 		{
 			// While quitting this returns null instead of creating a new host, so callers must
 			// accept null.
-			if(KApplication.IS_QUITING)
+			if(KApplication.IS_QUITTING)
 			{
 				return null;
 			}
@@ -47,7 +47,7 @@ namespace Altetia.Util
 
 		public static Coroutine StartCoroutineFunction(string functionName, object param)
 		{
-			if(KApplication.IS_QUITING)
+			if(KApplication.IS_QUITTING)
 			{
 				return null;
 			}
@@ -57,7 +57,7 @@ namespace Altetia.Util
 
 		public static Coroutine StartCoroutineFunction(IEnumerator function)
 		{
-			if(KApplication.IS_QUITING)
+			if(KApplication.IS_QUITTING)
 			{
 				return null;
 			}
