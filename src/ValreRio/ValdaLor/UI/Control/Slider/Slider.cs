@@ -82,13 +82,13 @@ namespace ValreRio.ValdaLor.UI.Control.Slider
 			// Places the thumb along the straight line between the limits, e.g. lower (0,0), upper
 			// (100,0), 0.25 gives (25,0).
 			float magTrackDelta = trackDelta.magnitude;
-			float traveLength = magTrackDelta * Percentage;
+			float travelLength = magTrackDelta * Percentage;
 			Vector2 v = new Vector2(trackDelta.x, trackDelta.y);
 			v.Normalize();
-			v *= traveLength;
+			v *= travelLength;
 			v = lowerLimit + v;
 
-			(ThumbBtn.gameObject.transform.localPosition) = new Vector3(v.x, v.y, ThumbBtn.gameObject.transform.localPosition.z);
+			ThumbBtn.gameObject.transform.localPosition = new Vector3(v.x, v.y, ThumbBtn.gameObject.transform.localPosition.z);
 
 			if (OnPercentageChange != null)
 			{
