@@ -21,10 +21,10 @@ namespace ValreRio.ValdaLor.UI.Views
 	{
 		/// <summary>
 		/// Sample pages open from this address for everyone; only the full-page buttons use
-		/// strFullARURl, and only while the content is unlocked.
+		/// strFullARURL, and only while the content is unlocked.
 		/// </summary>
 		const string strSampleARURL = "http://downloads.example/sample/";
-		const string strFullARURl = "http://downloads.example/pages/";
+		const string strFullARURL = "http://downloads.example/pages/";
 		#pragma warning disable 0414
 		[SerializeField]
 		private KSimpleButton						backBtn = null;
@@ -234,7 +234,7 @@ namespace ValreRio.ValdaLor.UI.Views
 
 			Debug.Log ("OnDownloadKatsumaPressed");
 
-			EtceteraAndroid.showWebView(strFullARURl);
+			EtceteraAndroid.showWebView(strFullARURL);
 		}
 
 		private  void OnDownloadBlingoPressed(object send, InteractionEventArgs e)
@@ -247,7 +247,7 @@ namespace ValreRio.ValdaLor.UI.Views
 
 			Debug.Log ("OnDownloadBlingoPressed");
 
-			EtceteraAndroid.showWebView(strFullARURl);
+			EtceteraAndroid.showWebView(strFullARURL);
 		}
 
 		private  void OnDownloadKartPressed(object send, InteractionEventArgs e)
@@ -260,7 +260,7 @@ namespace ValreRio.ValdaLor.UI.Views
 
 			Debug.Log ("OnDownloadKartPressed");
 
-			EtceteraAndroid.showWebView(strFullARURl);
+			EtceteraAndroid.showWebView(strFullARURL);
 		}
 
 		/// <summary>
