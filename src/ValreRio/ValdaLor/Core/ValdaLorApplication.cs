@@ -7,6 +7,7 @@ using Altetia.LocalData.Data;
 using Altetia.Util;
 using Altetia.UI;
 using ValreRio.ValdaLor.Data.Content;
+using ValreRio.ValdaLor.Data.Constants;
 using Altetia.Audio;
 using Altetia.Interaction;
 using ValreRio.ValdaLor.AR;
@@ -112,66 +113,66 @@ namespace ValreRio.ValdaLor.Core
 			}
 			else
 			{
-				Log.ETrace("tk2dCamera with tag Camera2DUI was not found.", 0);
+				Log.ETrace("tk2dCamera with tag Camera2DUI was not found.", LoggingConstants.GROUP_APP_STARTUP);
 			}
 			
 		}
 		
 		private void InitUIManager()
 		{
-			Log.VTrace("Init UI Manager", 0);
+			Log.VTrace("Init UI Manager", LoggingConstants.GROUP_APP_STARTUP);
 			UIManager uiManager = AppContent.UI_MANAGER = UIManager.Create( "MAIN", AppContent.CAMERA_2D_UI.camera );
 			
 			// Layers get depth offsets in order, from VIEW at 0 to ERROR at -50. Each later layer
 			// is 5 to 10 units more negative.
 			uiManager.AddLayer( "VIEW",
-								0f,
+								UIConstants.DEPTH_VIEW,
 								null);
 			
 			uiManager.AddLayer( "MODAL",
-								-10f,
+								UIConstants.DEPTH_MODAL,
 								null);
 			
 			uiManager.AddLayer( "UPPER_MODAL",
-							    -15f,
+							    UIConstants.DEPTH_UPPER_MODAL,
 							    null);
 			
 			uiManager.AddLayer( "HUD",
-							    -20f,
+							    UIConstants.DEPTH_HUD,
 							    null);
 			
 			uiManager.AddLayer( "UPPER_HUD",
-							    -25f,
+							    UIConstants.DEPTH_UPPER_HUD,
 							    null);
 			
 			uiManager.AddLayer( "PROMPT",
-							    -30f,
+							    UIConstants.DEPTH_PROMPT,
 							    null);
 			
 			uiManager.AddLayer( "TUTORIAL",
-							    -40f,
+							    UIConstants.DEPTH_TUTORIAL,
 							    null);
 			
 			uiManager.AddLayer( "ERROR",
-							    -50f,
+							    UIConstants.DEPTH_ERROR,
 							    null);
 		}
 		
 		private void InitLocaleManager()
 		{
-			Log.VTrace("Init Locale Manager", 0);
+			Log.VTrace("Init Locale Manager", LoggingConstants.GROUP_APP_STARTUP);
 			AppContent.LOCALE_MANAGER = new Altetia.Locale.LocaleManager();
 		}
 		
 		private void InitAudioManager()
 		{
-			Log.VTrace("Init Audio Manager", 0);
+			Log.VTrace("Init Audio Manager", LoggingConstants.GROUP_APP_STARTUP);
 			AppContent.AUDIO_MANAGER = AudioManager.Create();
 		}
 		
 		private void InitInteractionManager()
 		{
-			Log.VTrace("Init Interaction Manager", 0);
+			Log.VTrace("Init Interaction Manager", LoggingConstants.GROUP_APP_STARTUP);
 			InteractionManager interactionManager = AppContent.INTERACTION_MANAGER = InteractionManager.Instance;
 			// Only objects on the UIInput layer receive 2D raycasts from the UI camera.
 			interactionManager.AddCamera(	AppContent.CAMERA_2D_UI.camera,
