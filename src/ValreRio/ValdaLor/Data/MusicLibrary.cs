@@ -4,6 +4,7 @@ using Altetia.Asset;
 using Altetia.Audio;
 using Altetia.Util;
 using ValreRio.ValdaLor.Data.Content;
+using ValreRio.ValdaLor.Data.Constants;
 
 namespace ValreRio.ValdaLor.Data
 {
@@ -49,7 +50,7 @@ namespace ValreRio.ValdaLor.Data
 			if( c != null && c != instance.activeClip )
 			{
 				StopCurrent();
-				instance.element = AppContent.AUDIO_MANAGER.Play( c, -1, -1 );
+				instance.element = AppContent.AUDIO_MANAGER.Play( c, -1, AudioConstants.INFINITE_LOOPS );
 				instance.activeClip = c;
 			}
 		}
@@ -66,7 +67,7 @@ namespace ValreRio.ValdaLor.Data
 			if( c != null && c != instance.activeLoopedSFXClip )
 			{
 				StopCurrentLoopedSFX();
-				instance.elementLoopedSFX = AppContent.AUDIO_MANAGER.Play( c, 2, -1 );
+				instance.elementLoopedSFX = AppContent.AUDIO_MANAGER.Play( c, 2, AudioConstants.INFINITE_LOOPS );
 				instance.activeLoopedSFXClip = c;
 			}
 		}
