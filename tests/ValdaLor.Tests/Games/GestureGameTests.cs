@@ -55,7 +55,7 @@ namespace ValdaLor.Tests
 				rig.Capture();
 				rig.Run(1.5f);
 
-				Texture texture = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
+				Texture texture = CameraUtil.GetARMarkerToTexture().UnwrappedMarkerTexture;
 				Assert.NotNull(texture);
 				Assert.True(Anim(game).gameObject.activeSelf);
 				foreach (Renderer r in Anim(game).GetComponentsInChildren<Renderer>(true)) Assert.Same(texture, r.material.mainTexture);

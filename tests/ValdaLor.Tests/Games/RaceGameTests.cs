@@ -92,7 +92,7 @@ namespace ValdaLor.Tests
 				rig.Run(1.5f);
 				Assert.True(Part(race, "track").gameObject.activeSelf && Part(race, "physicsKart").gameObject.activeSelf);
 				foreach (Renderer r in Part(race, "physicsKart/meshsKart").GetComponentsInChildren<Renderer>(true))
-					Assert.Same(ValreRio.ValdaLor.Utils.CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture, r.material.mainTexture);
+					Assert.Same(ValreRio.ValdaLor.Utils.CameraUtil.GetARMarkerToTexture().UnwrappedMarkerTexture, r.material.mainTexture);
 				Assert.Contains("KartHelpModal", rig.Shown<GameHelpARModal>("TUTORIAL").name);
 				Assert.NotNull(rig.Shown<KartUI>("UPPER_HUD"));
 				rig.Run(5f);

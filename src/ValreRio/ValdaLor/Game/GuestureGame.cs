@@ -127,7 +127,7 @@ namespace ValreRio.ValdaLor.Game
 
 			EnableGame();
 
-			Texture markerTexture = CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
+			Texture markerTexture = CameraUtil.GetARMarkerToTexture().UnwrappedMarkerTexture;
 
 			// Passing true includes inactive children. Every renderer gets the captured marker
 			// texture, including ones under objects switched off at the time.

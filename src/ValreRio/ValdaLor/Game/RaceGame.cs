@@ -567,7 +567,7 @@ namespace ValreRio.ValdaLor.Game {
 			EnableGame();
 			MusicLibrary.instance.Play( MusicLibrary.instance.music_Karts );
 
-			UnityEngine.Texture _tex = Utils.CameraUtil.GerARMarkerToTexture().UnwrappedMarkerTexture;
+			UnityEngine.Texture _tex = Utils.CameraUtil.GetARMarkerToTexture().UnwrappedMarkerTexture;
 
 			ApplyTextureToModel( meshsKart, _tex );
 

@@ -41,7 +41,7 @@ namespace ValreRio.ValdaLor.Utils
 			return instance.arCamera;
 		}
 
-		public static ARMarkerToTextureBehaviour GerARMarkerToTexture()
+		public static ARMarkerToTextureBehaviour GetARMarkerToTexture()
 		{
 			return instance.arMarkerToTexture;
 		}

@@ -77,10 +77,10 @@ namespace ValreRio.ValdaLor.UI.Control
 		}
 
 		private void updateBorder() {
-			if (CameraUtil.GerARMarkerToTexture().canCapture()) {
+			if (CameraUtil.GetARMarkerToTexture().canCapture()) {
 				setBorder(CaptureState.FullCapture);
 			}
-            else if (CameraUtil.GerARMarkerToTexture().IsMarkerDetected()) {
+            else if (CameraUtil.GetARMarkerToTexture().IsMarkerDetected()) {
 				setBorder(CaptureState.PartialCapture);
 			}
 			else {
