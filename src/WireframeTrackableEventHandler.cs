@@ -14,7 +14,7 @@ public class WireframeTrackableEventHandler : MonoBehaviour,
 
 
 
-    #region UNTIY_MONOBEHAVIOUR_METHODS
+    #region UNITY_MONOBEHAVIOUR_METHODS
 
     void Start()
     {
@@ -27,7 +27,7 @@ public class WireframeTrackableEventHandler : MonoBehaviour,
         }
     }
 
-    #endregion // UNTIY_MONOBEHAVIOUR_METHODS
+    #endregion // UNITY_MONOBEHAVIOUR_METHODS
 
 
 

@@ -26,7 +26,7 @@ namespace ValreRio.ValdaLor.Core
 		#region Public Methods
 		/** 
 	     * 
-	     * KApplicaiton override methods
+	     * KApplication override methods
 	     *
 	     * */
 		
@@ -37,7 +37,7 @@ namespace ValreRio.ValdaLor.Core
 
 		/** 
 	     * 
-	     * KApplicaiton override methods
+	     * KApplication override methods
 	     *
 	     * */
 		
@@ -50,7 +50,7 @@ namespace ValreRio.ValdaLor.Core
 		
 		/** 
 	     * 
-	     * KApplicaiton override methods
+	     * KApplication override methods
 	     *
 	     * */
 		protected override void Init()
