@@ -109,7 +109,7 @@ namespace ValdaLor.Tests
 			failed.Unload();
 			string bundle = Path.Combine(PlayerRun.NewDataFolder(), "bundle");
 			File.WriteAllText(bundle, "b");
-			SceneRig.Set(package, "m_URL", new Uri(bundle).AbsoluteUri);
+			GameRig.Set(package, "m_URL", new Uri(bundle).AbsoluteUri);
 			am.LoadLibrary(vo.Key).Unload();
 			FrameworkRig.Until(() => package.BytesLoaded == package.BytesTotal, 0.001f);
 			// Asked again before it expires, it is loaded.

@@ -27,7 +27,7 @@ namespace ValdaLor.Tests
 			cam.orthographicSize = 200f;
 			half = 200f * Screen.width / Screen.height;
 			CameraAnchorManager.Instance.CreateAnchors(cam);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			return cam;
 		}
 
@@ -48,7 +48,7 @@ namespace ValdaLor.Tests
 			Assert.Equal(Vector3.zero, CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.TOP_LEFT));
 			Camera cam = Anchors(out float half);
 			CameraAnchorManager.Instance.CreateAnchors(cam);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.Equal(9, GameObject.Find("[Camera Anchor Manager]").transform.childCount);
 			SceneRig.Near(new Vector3(100f - half, -150f, 0f), CameraAnchorManager.Instance.GetAnchorPosition(AnchorHelperEnum.BOTTOM_LEFT));
 			Transform left = Helper(AnchorHelperEnum.ONLY_LEFT), right = Helper(AnchorHelperEnum.ONLY_RIGHT);

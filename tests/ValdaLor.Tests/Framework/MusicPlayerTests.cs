@@ -16,10 +16,10 @@ namespace ValdaLor.Tests
 			player.OnActiveMusicFadeInComplete += (s, e) => told++;
 			AudioElement track = player.PlayTrack("TestTrack", 1f);
 			Assert.Equal(0f, track.Volume);
-			SceneRig.Frames(5);
+			FrameworkRig.Step(5);
 			Assert.InRange(track.Volume, 0.4f, 0.6f);
 			Assert.Equal(0, told);
-			SceneRig.Frames(6);
+			FrameworkRig.Step(6);
 			Assert.Equal(1f, track.Volume);
 			Assert.Equal(1, told);
 			player.Dispose();
@@ -39,13 +39,13 @@ namespace ValdaLor.Tests
 			AudioSource source = audio.GetComponentInChildren<AudioSource>();
 			source.clip = AudioClip.Create("test", 44100, 1, 44100, false);
 			Assert.True(source.isPlaying);
-			SceneRig.Frames(5);
+			FrameworkRig.Step(5);
 			AudioElement second = player.PlayTrack("TestTrack", -1f);
 			Assert.False(source.isPlaying);
 			Assert.NotSame(first, second);
 			Assert.Equal(1f, second.Volume);
 			Assert.Equal(1, told);
-			SceneRig.Frames(11);
+			FrameworkRig.Step(11);
 			Assert.Equal(1, told);
 			player.Dispose();
 			SceneRig.Kill(audio.gameObject);

@@ -19,7 +19,7 @@ namespace ValdaLor.Tests
 			bool was = go.activeSelf;
 			go.SetActive(false);
 			T c = go.AddComponent<T>();
-			for (int i = 0; i < fields.Length; i += 2) SceneRig.Set(c, (string)fields[i], fields[i + 1]);
+			for (int i = 0; i < fields.Length; i += 2) GameRig.Set(c, (string)fields[i], fields[i + 1]);
 			go.SetActive(was);
 			return c;
 		}
@@ -33,7 +33,7 @@ namespace ValdaLor.Tests
 			Add<OrbitCam>(cam, "target", target.transform);
 			SceneRig.Near(Vector3.forward, cam.transform.forward);
 			Add<CloudRotation>(cloud);
-			SceneRig.Frames(10);
+			FrameworkRig.Step(10);
 			float a = 10f * Mathf.Deg2Rad;
 			SceneRig.Near(new Vector3(-10f * Mathf.Sin(a), 1f, -10f * Mathf.Cos(a)), cam.transform.position);
 			Assert.Equal(10f, cloud.transform.localEulerAngles.y, 2);
@@ -48,14 +48,14 @@ namespace ValdaLor.Tests
 			btnGo.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
 			ScaleButtonTween fx = Add<ScaleButtonTween>(fxGo, "targetBtn", btnGo.AddComponent<KSimpleButton>());
 			SceneRig.Press(0f, 0f, TouchPhase.Began);
-			SceneRig.Frames(4);
+			FrameworkRig.Step(4);
 			SceneRig.Near(new Vector3(0.95f, 0.95f, 1f), btnGo.transform.localScale);
 			SceneRig.Press(0f, 0f, TouchPhase.Ended);
-			SceneRig.Frames(4);
+			FrameworkRig.Step(4);
 			SceneRig.Near(Vector3.one, btnGo.transform.localScale);
 			UnityEngine.Object.Destroy(fx);
 			SceneRig.Press(0f, 0f, TouchPhase.Began);
-			SceneRig.Frames(4);
+			FrameworkRig.Step(4);
 			SceneRig.Near(Vector3.one, btnGo.transform.localScale);
 			SceneRig.Tap(0f, 0f);
 			SceneRig.Kill(btnGo, fxGo);
@@ -68,13 +68,13 @@ namespace ValdaLor.Tests
 			ParticleSystem particles = SceneRig.Child(go, "particles").AddComponent<ParticleSystem>();
 			Add<Demo>(go, "particles", particles);
 			Assert.True(particles.isPlaying && !particles.enableEmission);
-			SceneRig.Frames(2, 0.5f);
+			FrameworkRig.Step(2, 0.5f);
 			SceneRig.Near(new Vector3(1.8f, 0.7f, -1.9f), particles.transform.position);
 			Assert.False(particles.enableEmission);
-			SceneRig.Frames(6, 0.5f);
+			FrameworkRig.Step(6, 0.5f);
 			Assert.True(particles.enableEmission);
 			Assert.InRange(particles.transform.position.x, -1.79f, 1.79f);
-			SceneRig.Frames(45, 0.5f);
+			FrameworkRig.Step(45, 0.5f);
 			Assert.False(particles.enableEmission);
 			SceneRig.Near(new Vector3(0f, 4.3f, -1.9f), particles.transform.position);
 			SceneRig.Kill(go);
@@ -90,7 +90,7 @@ namespace ValdaLor.Tests
 			Behaviour[] parts = { model.AddComponent<WireframeBehaviour>(), hidden.AddComponent<WireframeBehaviour>() };
 			Renderer look = hidden.AddComponent<MeshRenderer>();
 			Collider box = model.AddComponent<BoxCollider>();
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Converter<TrackableBehaviour.Status, int> shown = status =>
 			{
 				VuforiaDevice.SetTarget("TestMarker", status, true);
@@ -138,14 +138,14 @@ namespace ValdaLor.Tests
 			JewelController jewel = Add<JewelController>(root, "jewels", new[] { a, b });
 			Assert.True(a.activeSelf != b.activeSelf);
 			Transform shown = (a.activeSelf ? a : b).transform;
-			SceneRig.Frames(20);
+			FrameworkRig.Step(20);
 			Assert.NotEqual(0f, shown.localEulerAngles.y);
 			jewel.OnTriggerEnter(other.AddComponent<BoxCollider>());
-			SceneRig.Frames(5);
+			FrameworkRig.Step(5);
 			Assert.True(root.activeSelf);
 			jewel.OnTriggerEnter(kart.AddComponent<BoxCollider>());
 			Quaternion spin = shown.localRotation;
-			SceneRig.Frames(5);
+			FrameworkRig.Step(5);
 			Assert.False(root.activeSelf);
 			Assert.Equal(1, taken);
 			SceneRig.Near(Vector3.one * 0.5f, root.transform.localScale);
@@ -178,7 +178,7 @@ namespace ValdaLor.Tests
 			jump.OnTriggerEnter(kartBox);
 			Assert.Equal((1, 0), (left, right));
 			jump.OnTriggerExit(kartBox);
-			SceneRig.Set(jump, "isFacingRight", false);
+			GameRig.Set(jump, "isFacingRight", false);
 			jump.OnTriggerEnter(kartBox);
 			Assert.Equal((1, 1), (left, right));
 			AppData.OnJumpLeftCollision -= onLeft;
@@ -216,9 +216,9 @@ namespace ValdaLor.Tests
 			{
 				Touch one = new Touch { phase = TouchPhase.Began }, two = new Touch { fingerId = 1, phase = TouchPhase.Began };
 				Host.SetTouches(fingers == 1 ? new[] { one } : new[] { one, two });
-				SceneRig.Frames(frames);
+				FrameworkRig.Step(frames);
 				Host.SetTouches();
-				SceneRig.Frames(1);
+				FrameworkRig.Step(1);
 			}
 
 			public void Dispose()
@@ -242,10 +242,10 @@ namespace ValdaLor.Tests
 			Assert.InRange(z, 0.5f, 1.5f);
 			Assert.Equal(0f, track.Kart.transform.localPosition.y, 3);
 			SceneRig.Near(Vector3.forward, track.Kart.transform.forward);
-			SceneRig.Frames(10);
+			FrameworkRig.Step(10);
 			Assert.InRange(track.Z, z, z + 0.6f);
 			z = track.Z;
-			SceneRig.Frames(5);
+			FrameworkRig.Step(5);
 			Assert.Equal(z, track.Z);
 		}
 
@@ -264,7 +264,7 @@ namespace ValdaLor.Tests
 			Host.SetTouches(new Touch { position = Vector2.zero, phase = TouchPhase.Began });
 			for (int i = 0; i < 40; i++)
 			{
-				SceneRig.Frames(1);
+				FrameworkRig.Step(1);
 				bounced |= track.Z < last - 0.01f;
 				last = track.Z;
 				most = Mathf.Max(most, last);
@@ -272,14 +272,14 @@ namespace ValdaLor.Tests
 			Assert.True(bounced);
 			Assert.InRange(most, 1.5f, 1.9f);
 			Host.SetTouches();
-			SceneRig.Frames(20);
+			FrameworkRig.Step(20);
 			track.Cube.transform.localPosition = track.Kart.transform.localPosition + new Vector3(0f, 0f, -0.2f);
 			last = track.Z;
 			track.Hold(1, 10);
 			Assert.Equal(last, track.Z);
 			KartController kart = track.Controller;
 			AppData.DispatchDestroyActiveGame();
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.False(kart);
 			Assert.True(AppData.OnKartEnable == null || Array.TrueForAll(AppData.OnKartEnable.GetInvocationList(), d => d.Target != (object)kart));
 		}

@@ -16,20 +16,20 @@ namespace ValdaLor.Tests
 			Host.Scenes["TestApp"] = () => loads++;
 			GameObject root = new GameObject("TestSceneRoot"), again = new GameObject("TestAppRoot");
 			KSceneLauncher launcher = Launcher(root);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.False(root);
 			Assert.Null(launcher.RootGameObject);
 			Assert.Equal(1, loads);
 			Assert.Equal("TestApp", Application.loadedLevelName);
 			KSceneLauncher inApp = Launcher(again);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.True(again);
 			Assert.Equal(1, loads);
 			// A scene that fails to load is logged.
 			Host.Scenes["TestApp"] = () => throw new System.InvalidOperationException("no scene");
 			Application.LoadLevel("TestOther");
 			KSceneLauncher failing = Launcher(again);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.False(again);
 			Assert.Null(failing.RootGameObject);
 			Host.Scenes.Remove("TestApp");
@@ -65,7 +65,7 @@ namespace ValdaLor.Tests
 				kept.Add(t);
 				t.parent = utilGo.transform;
 			}
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			foreach (Transform t in kept) t.parent = null;
 			Assert.False(a || b || bChild);
 			Assert.True(utilGo);

@@ -17,23 +17,12 @@ namespace ValdaLor.Tests
 		static Camera s_Cam;
 		static bool s_Loaded;
 
-		public static void Frames(int n, float dt = 0.1f)
-		{
-			FrameworkRig.Step(n, dt);
-		}
-
 		public static GameObject Child(GameObject parent, string name, float x = 0f, float y = 0f, float z = 0f)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = parent.transform;
 			go.transform.localPosition = new Vector3(x, y, z);
 			return go;
-		}
-
-		// A serialized private field, as the scene sets it.
-		public static void Set(object target, string field, object value)
-		{
-			GameRig.Set(target, field, value);
 		}
 
 		public static void Near(Vector3 expected, Vector3 actual)
@@ -44,7 +33,7 @@ namespace ValdaLor.Tests
 		public static void Kill(params GameObject[] objects)
 		{
 			foreach (GameObject go in objects) UnityEngine.Object.Destroy(go);
-			Frames(1);
+			FrameworkRig.Step(1);
 		}
 
 		// A touch at pixels from the screen centre, seen through InteractionManager by our camera on our layer (kept: cameras stay added).
@@ -61,7 +50,7 @@ namespace ValdaLor.Tests
 			}
 			s_Cam.orthographicSize = Screen.height / 2f;
 			Host.SetTouches(new Touch { position = new Vector2(Screen.width / 2f + x, Screen.height / 2f + y), phase = phase, tapCount = 1 });
-			Frames(1);
+			FrameworkRig.Step(1);
 		}
 
 		public static void Tap(float x, float y)
@@ -83,7 +72,7 @@ namespace ValdaLor.Tests
 			List<AssetVO> manifest = new List<AssetVO> { new AssetVO { Key = "TestSheet", Path = "TestSheet" }, new AssetVO { Key = "TestTrack", Path = "TestTrack" } };
 			AssetPackageVO package = new AssetPackageVO { IsInternal = true, SizeKey = "SizeCommon", BytesTotal = 1, Manifest = manifest };
 			AssetManager.Instance.LoadLibrary(new AssetLibraryVO { Key = "TestLib", Sizes = new Dictionary<string, AssetPackageVO> { { "SizeCommon", package } } });
-			Frames(3);
+			FrameworkRig.Step(3);
 		}
 	}
 }

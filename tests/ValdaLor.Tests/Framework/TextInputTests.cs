@@ -43,19 +43,19 @@ namespace ValdaLor.Tests
 		public void TapTypeAndEnter()
 		{
 			KTextInput input = Build(out _);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			string entered = null;
 			input.OnEnterPressed += (s, e) => entered = input.InputText;
 			SceneRig.Tap(0f, 0f);
 			Assert.True(input.IsInFocus && input.SelectedState.activeSelf && input.Cursor.activeSelf);
 			Host.TypeText("abc");
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.Equal("abc", input.InputText);
 			Assert.Equal("abc", input.InputTextField.text);
 			Assert.False(input.PromptTextField.gameObject.activeSelf);
 			Assert.Equal(-190f + 30f + 4f, input.Cursor.transform.localPosition.x, 3);
 			Host.SubmitText();
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.Equal("abc", entered);
 			Assert.False(input.IsInFocus || input.Cursor.activeSelf);
 			Assert.True(input.NormalState.activeSelf && !input.SelectedState.activeSelf);
@@ -66,7 +66,7 @@ namespace ValdaLor.Tests
 		public void ValidationFiltersCasesMasksAndKeepsTheEndInView()
 		{
 			KTextInput input = Build(out _);
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.True(input.PromptTextField.gameObject.activeSelf);
 			input.AllowedCharacters = "a-z0-9";
 			input.ForceUpperCase = true;
@@ -97,21 +97,21 @@ namespace ValdaLor.Tests
 			input.AllowedCharacters = "a-z";
 			input.IsEnabled = true;
 			input.Interact();
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.True(input.IsInFocus && input.Cursor.activeSelf && clear.gameObject.activeSelf);
 			Host.TypeText("xyz");
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.Equal("xyz", input.InputText);
 			SceneRig.Tap(240f, 0f);
 			Assert.Equal(string.Empty, input.InputText);
 			Assert.True(input.IsInFocus && input.Cursor.activeSelf);
 			Host.TypeText("q");
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.Equal("q", input.InputText);
 			InteractionManager.Instance.FocusObject = null;
 			Assert.False(input.Cursor.activeSelf || clear.gameObject.activeSelf);
 			Host.TypeText("r");
-			SceneRig.Frames(1);
+			FrameworkRig.Step(1);
 			Assert.Equal("q", input.InputText);
 			Kill(input);
 		}
